@@ -1,0 +1,156 @@
+using UnityEngine;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+/// <summary>
+/// Payload: whether team one scored, and the value to show.
+/// </summary>
+public class ScoreUpdateEvent : UnityEvent<bool, float> { }
+
+public class ScoreChecker : MonoBehaviour
+{
+    private float team1Score;
+    private float team2Score;
+    private float lastScoreChange;
+    private bool teamOneScoredLast;
+
+    public ScoreUpdateEvent scoreEvent;
+
+    public float Team1Score
+    {
+        get { return team1Score; }
+    }
+
+    public float Team2Score
+    {
+        get { return team2Score; }
+    }
+
+    private void Awake()
+    {
+        // The event may come already set from the inspector; it is created only if absent.
+        if (scoreEvent == null)
+        {
+            scoreEvent = new ScoreUpdateEvent();
+        }
+    }
+
+    // Update is called once per frame
+    private void Update()
+    {
+     
+    }
+
+    public void CalcScore(List<GridPointInfo> shapePoints, bool isOnTeamOne)
+    {
+    }
+
+    public void AddEvent(DeathEvent deathEvent)
+    {
+        deathEvent.AddListener(AddDeathScore);
+    }
+    
+    /// <summary>
+    /// A death scores 50 for the opposing team; the event carries that team's new total, not the
+    /// 50.
+    /// </summary>
+    private void AddDeathScore(bool isTeamOne, int playerNum)
+    {
+        float theScoreToAdd = 0;
+
+        if (isTeamOne)
+        {
+            team2Score += 50;
+            theScoreToAdd = team2Score;
+        }
+        else
+        {
+            team1Score += 50;
+            theScoreToAdd = team1Score;
+        }
+
+        scoreEvent.Invoke(!isTeamOne, theScoreToAdd);
+
+
+    }
+
+    /// <summary>
+    /// Adds the triangle areas of the shared mesh after each vertex is placed in world space.
+    /// </summary>
+    public float CalcTriangleArea(GameObject meshObject, bool isOnTeamOne)
+    {
+        Mesh mesh = meshObject.GetComponent<MeshFilter>().sharedMesh;
+        Vector3[] vertices = mesh.vertices;
+        int[] triangles = mesh.triangles;
+
+        float area = 0;
+
+        for (int i = 0; i < triangles.Length; i += 3)
+        {
+            // must be transformed to world space
+            Vector3 firstPoint = meshObject.transform.TransformPoint(vertices[triangles[i]]);
+            Vector3 secondPoint = meshObject.transform.TransformPoint(vertices[triangles[i + 1]]);
+            Vector3 thirdPoint = meshObject.transform.TransformPoint(vertices[triangles[i + 2]]);
+
+            area += calcTriangleArea(firstPoint, secondPoint, thirdPoint);
+        }
+
+        return area;
+    }
+
+    /// <summary>
+    /// Uses the z gap of one edge as base and another edge's length as height, e.g. z gap 2 and
+    /// length 3 gives 3.
+    /// </summary>
+    private float calcTriangleArea(Vector3 pt1, Vector3 pt2, Vector3 pt3)
+    {
+        float xDif = Mathf.Abs(pt1.z - pt2.z);
+        float yDist = (pt2 - pt3).magnitude;
+
+        return 0.5f * xDif * yDist;
+    }
+
+    /// <summary>
+    /// Re-sends lastScoreChange for the last scoring team and then clears it.
+    /// </summary>
+    public void UndoLastScoreChange()
+    {
+        if (teamOneScoredLast)
+        {
+            UpdateScore(teamOneScoredLast, ref team1Score, lastScoreChange);
+        }
+        else
+        {
+            UpdateScore(teamOneScoredLast, ref team2Score, lastScoreChange);
+        }
+        lastScoreChange = 0;
+    }
+
+    private void UpdateScore(bool isOnTeamOne, ref float teamScore, float scoreToAdd)
+    {
+        scoreEvent.Invoke(isOnTeamOne, scoreToAdd);
+    }
+
+    /// <summary>
+    /// Listeners get the added amount, and the event fires before the total is updated.
+    /// </summary>
+    public void UpdateTheScore(bool isOnTeamOne, float scoreToAdd)
+    {
+        scoreEvent.Invoke(isOnTeamOne, scoreToAdd);
+
+        if (isOnTeamOne)
+        {
+            team1Score += scoreToAdd;
+        }
+        else
+        {
+            team2Score += scoreToAdd;
+        }
+    }
+
+    public void Reset()
+    {
+        team1Score = 0;
+        team2Score = 0;
+    }
+}
