@@ -9,5 +9,6 @@ public enum Option
     SoundToggle,
     MusicSlider,
     SfxSlider,
-    FullscreenToggle
+    FullscreenToggle,
+    ToMain
 }
