@@ -287,11 +287,10 @@ public class InGameManager
 
     public void ToggleVisibility(bool isVisible)
     {
-        // Passes isActive, which still holds the previous visibility, so SetActive receives the
-        // old value rather than isVisible.
+        // The ground takes the new visibility when it differs from the current one.
         if (groundPlane.activeSelf != isVisible)
         {
-            groundPlane.SetActive(isActive);
+            groundPlane.SetActive(isVisible);
         }
 
         isActive = isVisible;

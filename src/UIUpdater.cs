@@ -309,7 +309,7 @@ public class UIUpdater : MonoBehaviour {
         if (playerNum > 0 && textIndex < playerText.Length) {
 
             // player text color updater
-            playerText[textIndex].text = string.Empty;
+            playerText[textIndex].text = endText;
             playerText[textIndex].color = teamColors[textIndex % teamColors.Length].color;
             // Team colour is picked by index modulo the number of colours, and every index apart
             // from the first team's is darkened.

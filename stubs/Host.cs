@@ -39,6 +39,8 @@ namespace UnityEngine
             XboxCtrlrInput.XCI.Reset();
             LeanTween.Reset();
             Application.quitRequested = false;
+            Screen.fullScreen = true;
+            AudioListener.volume = 1f;
             Random.rng = new System.Random(1);
         }
 

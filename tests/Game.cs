@@ -1,0 +1,58 @@
+// Test helper: starts the game the way the example does, in a fresh scene, and plays script lines.
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class Game
+{
+    public readonly StringWriter Output = new StringWriter();
+
+    /// <summary>A fresh scene: the stand-in cleared, the game's static state back to its initial values.</summary>
+    public Game(params string[] script)
+    {
+        Host.Reset();
+        Host.Log = Output;
+        foreach (System.Type type in typeof(GlobalValues).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+        {
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? System.Activator.CreateInstance(f.FieldType) : null);
+            if (type.TypeInitializer != null) RunStaticInitializer(type.TypeInitializer);
+        }
+        Scene.Build();
+        Play(script);
+    }
+
+    /// <summary>Runs a type's static initializer again (reflection runs it only once).</summary>
+    static void RunStaticInitializer(ConstructorInfo initializer)
+    {
+        DynamicMethod run = new DynamicMethod("init", null, System.Type.EmptyTypes, initializer.Module, true);
+        ILGenerator il = run.GetILGenerator();
+        il.Emit(OpCodes.Call, initializer);
+        il.Emit(OpCodes.Ret);
+        ((System.Action)run.CreateDelegate(typeof(System.Action)))();
+    }
+
+    /// <summary>Plays script lines and gives back what they printed.</summary>
+    public string Play(params string[] script)
+    {
+        int start = Output.GetStringBuilder().Length;
+        Scene.Run(new StringReader(string.Join("\n", script)), Output);
+        Assert.Empty(Host.Errors);
+        return Output.ToString().Substring(start);
+    }
+
+    /// <summary>The last `show` in what the lines printed.</summary>
+    public string Show(params string[] script)
+    {
+        string printed = Play(script.Concat(new[] { "show" }).ToArray());
+        return printed.Substring(printed.LastIndexOf("== frame"));
+    }
+
+    public InGameManager Manager { get { return GlobalValues.global.GameManager; } }
+    public GridHolder Grid { get { return Manager.players[0].GetComponent<CutScript>().gridHolder; } }
+}
