@@ -118,14 +118,27 @@ public static class Scene
             if (player.GetComponent<EdgeDetection>().shouldFall) how += " falling";
             output.WriteLine("player " + player.GetComponentInChildren<TextMesh>().text + " team " + player.GetComponent<PlayerIdentifier>().TeamNum + ": " + how);
         }
+        if (State == GameState.OptionsMenu)
+        {
+            OptionsMenu options = UnityEngine.Object.FindObjectOfType<OptionsMenu>();
+            UnityEngine.Audio.AudioMixer mixer = (UnityEngine.Audio.AudioMixer)typeof(OptionsMenu)
+                .GetField("audioMixer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(options);
+            float music, sfx;
+            output.WriteLine("settings: volume " + AudioListener.volume + ", fullscreen " + Screen.fullScreen
+                + (mixer.GetFloat("MusicVolume", out music) ? ", MusicVolume " + music.ToString("0.##") + " dB" : "")
+                + (mixer.GetFloat("SfxVolume", out sfx) ? ", SfxVolume " + sfx.ToString("0.##") + " dB" : ""));
+        }
         foreach (GameObject o in Host.ActiveObjects())
         {
             Text text = o.GetComponent<Text>();
             Image image = o.GetComponent<Image>();
+            Slider slider = o.GetComponent<Slider>();
             if (text != null && Visible(text) && text.text != "")
                 output.WriteLine(text.fontStyle == FontStyle.Italic ? "  > " + text.text : "    " + text.text);
             else if (text == null && image != null && Visible(image))
                 output.WriteLine("    [" + o.name + (image.type == Image.Type.Filled ? " " + Mathf.Round(image.fillAmount * 100) + "%" : "") + "]");
+            else if (slider != null && slider.enabled)
+                output.WriteLine("    [" + o.name + " " + slider.value.ToString("0.0#") + "]");
         }
     }
 
@@ -133,6 +146,7 @@ public static class Scene
     static bool Visible(Graphic graphic)
     {
         if (!graphic.enabled || graphic.color.a <= 0.01f) return false;
+        if (graphic.transform.localScale.x < 0.01f || Mathf.Abs(graphic.transform.localPosition.x) > Screen.width) return false;
         if (graphic.GetComponentInParent<ScoreboardManager>() != null
             && Mathf.Abs(Scoreboard.transform.position.x - scoreboardHome.x) > 25f) return false;
         for (Transform t = graphic.transform; t != null; t = t.parent)

@@ -34,6 +34,7 @@ namespace UnityEngine
         {
             objects.Clear(); scripts.Clear(); invokes.Clear(); destroys.Clear(); Errors.Clear();
             Physics.Reset();
+            Resources.cache.Clear();
             Time.time = 0; Time.frameCount = 0;
             Input.Reset();
             XboxCtrlrInput.XCI.Reset();

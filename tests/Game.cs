@@ -53,6 +53,23 @@ public class Game
         return printed.Substring(printed.LastIndexOf("== frame"));
     }
 
+    /// <summary>One push of an axis: held for a frame, then let go for a frame.</summary>
+    public static string[] Push(string axis, float value)
+    {
+        return new[] { "axis " + axis + " " + value, "frames 1", "axis " + axis + " 0", "frames 1" };
+    }
+
+    /// <summary>A key or button down for one frame.</summary>
+    public static string[] Press(string name)
+    {
+        return new[] { "press " + name, "frames 1" };
+    }
+
+    public static string[] Lines(params string[][] parts)
+    {
+        return parts.SelectMany(p => p).ToArray();
+    }
+
     public InGameManager Manager { get { return GlobalValues.global.GameManager; } }
     public GridHolder Grid { get { return Manager.players[0].GetComponent<CutScript>().gridHolder; } }
 }
