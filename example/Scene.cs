@@ -114,6 +114,7 @@ public static class Scene
             PlayerToggler toggler = player.GetComponent<PlayerToggler>();
             CameraRelativeMovement movement = player.GetComponent<CameraRelativeMovement>();
             string how = toggler.dead ? "hidden" : "at " + player.transform.position;
+            if (player.GetComponent<CutScript>().FirstStakePlaced) how += " staked";
             if (movement.IsStunned) how += " stunned";
             if (player.GetComponent<EdgeDetection>().shouldFall) how += " falling";
             output.WriteLine("player " + player.GetComponentInChildren<TextMesh>().text + " team " + player.GetComponent<PlayerIdentifier>().TeamNum + ": " + how);

@@ -228,6 +228,11 @@ namespace UnityEngine
         internal Vector3 localScl = Vector3.one;
         [NotCopied] internal Transform parentT;
         [NotCopied] internal List<Transform> children = new List<Transform>();
+        /// <summary>Raised on every change of placement, so world boxes can be kept until something moves.</summary>
+        [NotCopied] internal long stamp;
+        static long lastStamp;
+        internal void Touch() { stamp = ++lastStamp; }
+        internal long WorldStamp() { return parentT == null ? stamp : Math.Max(stamp, parentT.WorldStamp()); }
 
         internal void CopyPlacement(Transform old)
         {
@@ -235,21 +240,22 @@ namespace UnityEngine
             parentT = old.parentT; children = old.children;
             if (parentT != null) parentT.children[parentT.children.IndexOf(old)] = this;
             foreach (Transform c in children) c.parentT = this;
+            Touch();
         }
 
-        public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
-        public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
-        public Vector3 localScale { get { return localScl; } set { localScl = value; } }
+        public Vector3 localPosition { get { return localPos; } set { localPos = value; Touch(); } }
+        public Quaternion localRotation { get { return localRot; } set { localRot = value; Touch(); } }
+        public Vector3 localScale { get { return localScl; } set { localScl = value; Touch(); } }
 
         public Vector3 position
         {
             get { return parentT == null ? localPos : parentT.TransformPoint(localPos); }
-            set { localPos = parentT == null ? value : parentT.InverseTransformPoint(value); }
+            set { localPos = parentT == null ? value : parentT.InverseTransformPoint(value); Touch(); }
         }
         public Quaternion rotation
         {
             get { return parentT == null ? localRot : parentT.rotation * localRot; }
-            set { localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
+            set { localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; Touch(); }
         }
         public Vector3 lossyScale
         {
@@ -282,6 +288,7 @@ namespace UnityEngine
             if (parentT != null) parentT.children.Remove(this);
             parentT = newParent;
             if (parentT != null) parentT.children.Add(this);
+            Touch();
             if (worldPositionStays)
             {
                 position = pos;
@@ -307,13 +314,19 @@ namespace UnityEngine
         }
         static float Div0(float a, float b) { return b == 0 ? 0 : a / b; }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        /// <summary>A local vector to world space, with rotation and scale but not position.</summary>
+        public Vector3 TransformVector(Vector3 v)
+        {
+            Vector3 local = localRot * Vector3.Scale(localScl, v);
+            return parentT == null ? local : parentT.TransformVector(local);
+        }
 
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void Translate(Vector3 translation) { position += rotation * translation; }
 
-        public void Rotate(float x, float y, float z) { localRot = localRot * Quaternion.Euler(x, y, z); }
+        public void Rotate(float x, float y, float z) { localRotation = localRot * Quaternion.Euler(x, y, z); }
         public void Rotate(Vector3 eulers) { Rotate(eulers.x, eulers.y, eulers.z); }
-        public void Rotate(Vector3 axis, float angle) { localRot = localRot * Quaternion.AngleAxis(angle, axis); }
+        public void Rotate(Vector3 axis, float angle) { localRotation = localRot * Quaternion.AngleAxis(angle, axis); }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);

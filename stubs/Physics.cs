@@ -48,8 +48,25 @@ namespace UnityEngine
 
         internal virtual Bounds LocalBox() { return new Bounds(); }
 
-        /// <summary>The world axis-aligned box around the local box.</summary>
-        public Bounds bounds { get { return Physics.WorldBox(transform, LocalBox()); } }
+        [NotCopied] long boxStamp = -1;
+        [NotCopied] Bounds boxLocal, boxWorld;
+
+        /// <summary>The world axis-aligned box around the local box, kept until the object or its box changes.</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                Bounds local = LocalBox();
+                long stamp = transform.WorldStamp();
+                if (stamp != boxStamp || !local.center.Equals(boxLocal.center) || !local.size.Equals(boxLocal.size))
+                {
+                    boxWorld = Physics.WorldBox(transform, local);
+                    boxStamp = stamp;
+                    boxLocal = local;
+                }
+                return boxWorld;
+            }
+        }
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -115,19 +132,16 @@ namespace UnityEngine
         }
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored.Contains((layer1, layer2)); }
 
+        /// <summary>The world axis-aligned box around a local box: centre through the transform, extents through its absolute matrix.</summary>
         internal static Bounds WorldBox(Transform t, Bounds local)
         {
-            Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-            Vector3 max = -min;
+            Vector3 x = t.TransformVector(Vector3.right), y = t.TransformVector(Vector3.up), z = t.TransformVector(Vector3.forward);
             Vector3 e = local.extents;
-            for (int i = 0; i < 8; i++)
-            {
-                Vector3 corner = local.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z);
-                Vector3 p = t.TransformPoint(corner);
-                min = Vector3.Min(min, p);
-                max = Vector3.Max(max, p);
-            }
-            return Bounds.FromMinMax(min, max);
+            Vector3 size = new Vector3(
+                Math.Abs(x.x) * e.x + Math.Abs(y.x) * e.y + Math.Abs(z.x) * e.z,
+                Math.Abs(x.y) * e.x + Math.Abs(y.y) * e.y + Math.Abs(z.y) * e.z,
+                Math.Abs(x.z) * e.x + Math.Abs(y.z) * e.y + Math.Abs(z.z) * e.z) * 2f;
+            return new Bounds(t.TransformPoint(local.center), size);
         }
 
         static bool Live(Collider c) { return !c.destroyed && c.enabled && c.gameObject.activeInHierarchy; }
@@ -193,6 +207,7 @@ namespace UnityEngine
         internal static void Step()
         {
             List<Collider> live = colliders.Where(Live).ToList();
+            Dictionary<Collider, Bounds> boxes = live.ToDictionary(c => c, c => c.bounds);
             foreach (Rigidbody body in bodies.ToList())
             {
                 if (body.destroyed || !body.gameObject.activeInHierarchy || body.isKinematic) continue;
@@ -209,7 +224,7 @@ namespace UnityEngine
                         foreach (Collider other in live)
                         {
                             if (other.isTrigger || other.gameObject == body.gameObject || ignored.Contains((body.gameObject.layer, other.gameObject.layer))) continue;
-                            Bounds s = other.bounds;
+                            Bounds s = boxes[other];
                             bool above = ob.min.x < s.max.x - Eps && ob.max.x > s.min.x + Eps && ob.min.z < s.max.z - Eps && ob.max.z > s.min.z + Eps;
                             if (above && s.max.y <= ob.min.y + Eps && s.max.y >= ob.min.y + move.y)
                             {
@@ -220,7 +235,11 @@ namespace UnityEngine
                     }
                 }
                 body.velocity = v;
-                if (move != Vector3.zero) body.transform.position += move;
+                if (move != Vector3.zero)
+                {
+                    body.transform.position += move;
+                    foreach (Collider own in body.GetComponents<Collider>().Where(Live)) boxes[own] = own.bounds;
+                }
             }
 
             Dictionary<(Collider, Collider), bool> now = new Dictionary<(Collider, Collider), bool>();
@@ -233,7 +252,7 @@ namespace UnityEngine
                     foreach (Collider other in live)
                     {
                         if (other.gameObject == own.gameObject || ignored.Contains((own.gameObject.layer, other.gameObject.layer))) continue;
-                        if (!Overlap(ob, other.bounds, Eps)) continue;
+                        if (!Overlap(ob, boxes[other], Eps)) continue;
                         var key = own.serial < other.serial ? (own, other) : (other, own);
                         now[key] = own.isTrigger || other.isTrigger;
                     }

@@ -65,6 +65,17 @@ public class Game
         return new[] { "press " + name, "frames 1" };
     }
 
+    /// <summary>From the main menu: the keyboard joins box 1 (player 1, yellow) and starts; round 1 is in play.</summary>
+    public static readonly string[] StartRound = {
+        "frames 3", "press space", "frames 12", "press space", "frames 1", "press Submit", "frames 300" };
+
+    /// <summary>Player 1 stands still and aims four stakes with the snap stick around the tile it stands on.</summary>
+    public static readonly string[] SquareAroundPlayerOne = {
+        "axis SnapH -1", "axis SnapV -1", "frames 2", "press Cut", "frames 30", "axis SnapV 1", "frames 2", "press Cut", "frames 40",
+        "press Cut", "frames 30", "axis SnapH 1", "frames 2", "press Cut", "frames 40",
+        "press Cut", "frames 30", "axis SnapV -1", "frames 2", "press Cut", "frames 40",
+        "press Cut", "frames 30", "axis SnapH -1", "frames 2", "press Cut", "frames 30", "axis SnapH 0", "axis SnapV 0" };
+
     public static string[] Lines(params string[][] parts)
     {
         return parts.SelectMany(p => p).ToArray();
