@@ -117,6 +117,8 @@ public static class Scene
             if (player.GetComponent<CutScript>().FirstStakePlaced) how += " staked";
             if (movement.IsStunned) how += " stunned";
             if (player.GetComponent<EdgeDetection>().shouldFall) how += " falling";
+            Material body = player.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial;
+            if (!toggler.dead && body != null && body.name != null) how += " (" + body.name + ")";
             output.WriteLine("player " + player.GetComponentInChildren<TextMesh>().text + " team " + player.GetComponent<PlayerIdentifier>().TeamNum + ": " + how);
         }
         if (State == GameState.OptionsMenu)

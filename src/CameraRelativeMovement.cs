@@ -479,6 +479,7 @@ public class CameraRelativeMovement : MonoBehaviour {
     }
 
     public void SetMaterial(Material theMaterial) {
+        GetComponentInChildren<SkinnedMeshRenderer>().material = theMaterial;
     }
 
     private float getRandomSpeed() {

@@ -359,6 +359,10 @@ public class InGameManager
 
             player.GetComponent<EdgeDetection>().Reset(); // because sometimes strangely has info from prev round
             player.GetComponent<CutScript>().RoundEnd();
+
+            // Tells the score and the HUD which team lost a player, and which player it was.
+            PlayerInputHandler playerInput = player.GetComponent<PlayerInputHandler>();
+            playerInput.deathEvent.Invoke(player.GetComponent<PlayerIdentifier>().TeamNum == 1, playerInput.PlayerNum);
         }
     }
 }

@@ -51,22 +51,19 @@ public class ScoreChecker : MonoBehaviour
     }
     
     /// <summary>
-    /// A death scores 50 for the opposing team; the event carries that team's new total, not the
-    /// 50.
+    /// A death scores 50 for the opposing team; the event carries the 50 added.
     /// </summary>
     private void AddDeathScore(bool isTeamOne, int playerNum)
     {
-        float theScoreToAdd = 0;
+        float theScoreToAdd = 50;
 
         if (isTeamOne)
         {
             team2Score += 50;
-            theScoreToAdd = team2Score;
         }
         else
         {
             team1Score += 50;
-            theScoreToAdd = team1Score;
         }
 
         scoreEvent.Invoke(!isTeamOne, theScoreToAdd);

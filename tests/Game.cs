@@ -1,4 +1,5 @@
 // Test helper: starts the game the way the example does, in a fresh scene, and plays script lines.
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -79,6 +80,20 @@ public class Game
     public static string[] Lines(params string[][] parts)
     {
         return parts.SelectMany(p => p).ToArray();
+    }
+
+    /// <summary>Steers player 1 with the move stick until it stands at x, z.</summary>
+    public void WalkTo(float x, float z)
+    {
+        Transform player = Manager.players[0].transform;
+        for (int i = 0; i < 600; i++)
+        {
+            float dx = x - player.position.x, dz = z - player.position.z;
+            if (Mathf.Abs(dx) < 0.1f && Mathf.Abs(dz) < 0.1f) break;
+            Play("axis MoveH " + Mathf.Clamp(dx / 2f, -1f, 1f).ToString(CultureInfo.InvariantCulture),
+                 "axis MoveV " + Mathf.Clamp(dz / 2f, -1f, 1f).ToString(CultureInfo.InvariantCulture), "frames 1");
+        }
+        Play("axis MoveH 0", "axis MoveV 0", "frames 1");
     }
 
     public InGameManager Manager { get { return GlobalValues.global.GameManager; } }

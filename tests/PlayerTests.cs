@@ -1,0 +1,116 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Game;
+
+public class PlayerTests
+{
+    [Fact]
+    public void APlayerRunsWithTheStickAndADashIntoAnOpponentStunsThem()
+    {
+        Game game = new Game(StartRound);
+
+        string shown = game.Show("axis MoveH 1", "frames 85", "axis MoveH 0", "frames 1");
+        Assert.Contains("player P1 team 1: at (14.1, 0.0, -10.0)", shown);
+
+        shown = game.Show("press Dash", "frames 30");
+        Assert.Contains("player P2 team 2: at (24.7, 0.0, -10.0) stunned (Stun)", shown);
+
+        Assert.Contains("player P2 team 2: at (25.1, 0.0, -10.0) (Blue)", game.Show("frames 60"));
+    }
+
+    [Fact]
+    public void ADashWaitsForItsCooldownAndIsRefusedWhileAStakeIsPlaced()
+    {
+        Game game = new Game(StartRound);
+
+        game.Play("axis MoveH 1", "frames 1", "axis MoveH 0", "frames 1", "press Dash", "frames 30");
+        Vector3 afterDash = game.Manager.players[0].transform.position;
+        game.Play("press Dash", "frames 5");
+        Assert.Equal(afterDash, game.Manager.players[0].transform.position);
+
+        game.Play("frames 40", "press Cut", "frames 30", "press Dash", "frames 30");
+        Assert.Equal(afterDash, game.Manager.players[0].transform.position);
+    }
+
+    [Fact]
+    public void APlantSpreadsAndScoresFiftyWhenItsTileIsCutOut()
+    {
+        Game game = new Game(StartRound);
+
+        string shown = game.Show("axis SnapH -1", "frames 2", "press Plant", "frames 2", "axis SnapH 0", "frames 1");
+        Assert.Contains("plants: 5\n", shown);
+        Assert.Contains("plants: 25\n", game.Show("frames 300"));
+
+        shown = game.Show(Lines(SquareAroundPlayerOne, new[] { "frames 100" }));
+        Assert.Contains("score 190-0", shown);
+        Assert.Contains("    Yellow Team: 190\n", shown);
+    }
+
+    [Fact]
+    public void APlantOnACutLineIsDestroyedAndScoresForNobody()
+    {
+        Game game = new Game(StartRound);
+        game.Play("axis SnapH -1", "frames 2", "press Plant", "frames 2", "axis SnapH 0", "frames 300");
+        Plant onTheLine = game.Grid.GridTiles[5 * 24 + 6].mPlant;
+        Assert.NotNull(onTheLine);
+
+        string shown = game.Show("axis SnapH -1", "axis SnapV -1", "frames 2", "press Cut", "frames 30", "axis SnapV 1", "frames 2",
+            "press Cut", "frames 100", "axis SnapH 0", "axis SnapV 0");
+
+        Assert.True(onTheLine == null);
+        Assert.Contains("score 0-0", shown);
+    }
+
+    static int Tile(float position) { return Mathf.Clamp((int)((position + 20f) / GridHolder.GridSquareSize), 2, 21); }
+    static float Centre(int tile) { return -20f + GridHolder.GridSquareSize * (tile + 0.5f); }
+
+    [Fact]
+    public void ACutAroundAPowerupClaimsItForTheTeamWhoseHudShowsItsEffect()
+    {
+        Game game = new Game(StartRound);
+        for (int i = 0; i < 50 && !(game.Grid.powerups.Count > 0 && game.Grid.powerups[0].GetComponent<HandlePowerup>().FellFromSky); i++)
+            game.Play("frames 10");
+        Vector3 powerup = game.Grid.powerups[0].transform.position;
+
+        game.WalkTo(Centre(Tile(powerup.x)), -25f + GridHolder.GridSquareSize * (Tile(powerup.z + 5f) + 0.5f));
+        string shown = game.Show(Lines(SquareAroundPlayerOne, new[] { "frames 5" }));
+
+        Assert.Contains("YELLOW TEAM +STAKE RADIUS", shown);
+        Assert.Matches(@"\[T1ReachPowerup (9\d|100)%\]", shown);
+        Assert.DoesNotContain("powerup: ", shown);
+        Assert.Equal(8f, game.Manager.players[2].GetComponent<CutScript>().StakePlacingRadius);
+        Assert.Equal(4f, game.Manager.players[1].GetComponent<CutScript>().StakePlacingRadius);
+    }
+
+    [Fact]
+    public void AnUnclaimedPowerupShrinksAwayAfterTwentyFiveSeconds()
+    {
+        Game game = new Game(StartRound);
+        for (int i = 0; i < 50 && !(game.Grid.powerups.Count > 0 && game.Grid.powerups[0].GetComponent<HandlePowerup>().FellFromSky); i++)
+            game.Play("frames 10");
+        GameObject powerup = game.Grid.powerups[0];
+
+        game.Play("frames 1240");
+        Assert.True(powerup != null);
+        string shown = game.Show("frames 120");
+
+        Assert.True(powerup == null);
+        Assert.DoesNotContain("TEAM +", shown);
+        Assert.Contains("[T1ReachPowerup 0%]", shown);
+    }
+
+    [Fact]
+    public void APlayerOverACutFallsIsEliminatedAndTheOtherTeamGetsFifty()
+    {
+        Game game = new Game(StartRound);
+
+        Assert.Matches(@"player P1 team 1: at \(-5\.0, -?0\.\d, -10\.0\) falling", game.Show(Lines(SquareAroundPlayerOne, new[] { "frames 20" })));
+
+        string shown = game.Show("frames 180");
+        Assert.Contains("player P1 team 1: hidden", shown);
+        Assert.Contains("score 90-50", shown);
+        Assert.Contains("    eliminated\n", shown);
+        Assert.Contains("    Blue Team: 50\n", shown);
+    }
+}
