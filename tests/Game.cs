@@ -89,11 +89,41 @@ public class Game
         for (int i = 0; i < 600; i++)
         {
             float dx = x - player.position.x, dz = z - player.position.z;
-            if (Mathf.Abs(dx) < 0.1f && Mathf.Abs(dz) < 0.1f) break;
-            Play("axis MoveH " + Mathf.Clamp(dx / 2f, -1f, 1f).ToString(CultureInfo.InvariantCulture),
-                 "axis MoveV " + Mathf.Clamp(dz / 2f, -1f, 1f).ToString(CultureInfo.InvariantCulture), "frames 1");
+            if (Mathf.Abs(dx) < 0.2f && Mathf.Abs(dz) < 0.2f) break;
+            Play("axis MoveH " + Mathf.Clamp(dx, -1f, 1f).ToString(CultureInfo.InvariantCulture),
+                 "axis MoveV " + Mathf.Clamp(dz, -1f, 1f).ToString(CultureInfo.InvariantCulture), "frames 1");
         }
         Play("axis MoveH 0", "axis MoveV 0", "frames 1");
+    }
+
+    static float X(int tile) { return -20f + GridHolder.GridSquareSize * (tile + 0.5f); }
+    static float Z(int tile) { return -25f + GridHolder.GridSquareSize * (tile + 0.5f); }
+
+    /// <summary>Player 1 walks to x, z and drops a stake aimed with the snap stick; an end stake also waits for the slice.</summary>
+    void Stake(float x, float z, int snapH, int snapV, bool isEnd)
+    {
+        WalkTo(x, z);
+        Play("axis SnapH " + snapH, "axis SnapV " + snapV, "frames 2", "press Cut", isEnd ? "frames 40" : "frames 30", "axis SnapH 0", "axis SnapV 0");
+    }
+
+    /// <summary>Player 1, standing outside, cuts a ring of eight tiles around tile (i, j) so that whoever stands there falls.</summary>
+    public void CutRingAround(int i, int j)
+    {
+        Stake(X(i - 1) - 4f, Z(j - 1), 1, 0, false);
+        Stake(X(i - 1) - 4f, Z(j + 1), 1, 0, true);
+        Stake(X(i - 1), Z(j + 1) + 4f, 0, -1, false);
+        Stake(X(i + 1), Z(j + 1) + 4f, 0, -1, true);
+        Stake(X(i + 1) + 4f, Z(j + 1), -1, 0, false);
+        Stake(X(i + 1) + 4f, Z(j - 1), -1, 0, true);
+        Stake(X(i + 1), Z(j - 1) - 4f, 0, 1, false);
+        Stake(X(i - 1), Z(j - 1) - 4f, 0, 1, true);
+    }
+
+    /// <summary>Player 1 cuts the blue players (at their spawns) out: yellow is the one team left.</summary>
+    public void EliminateBlue()
+    {
+        CutRingAround(17, 6);
+        CutRingAround(17, 17);
     }
 
     public InGameManager Manager { get { return GlobalValues.global.GameManager; } }
