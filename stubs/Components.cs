@@ -17,12 +17,8 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public int width, height;
         [NotCopied] Dictionary<(int, int), Color> pixels = new Dictionary<(int, int), Color>();
-        public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public void SetPixel(int x, int y, Color color) { pixels[(x, y)] = color; }
-        public Color GetPixel(int x, int y) { Color c; return pixels.TryGetValue((x, y), out c) ? c : Color.white; }
         public void Apply() { }
         internal override Object CloneObject()
         {
@@ -79,7 +75,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
     }
 
     public class Renderer : Component
@@ -89,7 +84,6 @@ namespace UnityEngine
         [NotCopied] bool ownMaterial;
         /// <summary>Set in a prefab where the object has no mesh to take bounds from.</summary>
         public Bounds localBounds;
-        internal bool hasLocalBounds;
 
         public Material sharedMaterial { get { return sharedMat; } set { sharedMat = value; } }
         /// <summary>As in Unity, the first read gives this renderer its own copy.</summary>
@@ -147,7 +141,6 @@ namespace UnityEngine
             if (index >= positions.Length) System.Array.Resize(ref positions, index + 1);
             positions[index] = position;
         }
-        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
     public class TextMesh : Component
@@ -158,7 +151,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
     }
 
     public class Light : Behaviour { }
@@ -177,13 +169,8 @@ namespace UnityEngine
     {
         [NotCopied] Dictionary<string, object> parameters = new Dictionary<string, object>();
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) ? (float)v : 0f; }
-        /// <summary>A trigger stays set until the host or a test reads it with GetTrigger.</summary>
         public void SetTrigger(string name) { parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters.Remove(name); }
-        public bool GetTrigger(string name) { return GetBool(name); }
     }
 
     public class AudioSource : Behaviour
@@ -191,7 +178,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool mute;
-        public bool playOnAwake;
         public bool isPlaying;
         public void Play() { isPlaying = true; }
         public void PlayDelayed(float delay) { isPlaying = true; }
@@ -239,7 +225,6 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Type type;
         public float fillAmount = 1f;
-        public Sprite sprite;
     }
 
     public class Slider : Behaviour

@@ -210,7 +210,7 @@ namespace UnityEngine
         public static int frameCount;
     }
 
-    public enum KeyCode { None, Space, Escape, Return }
+    public enum KeyCode { Space, Escape }
 
     /// <summary>Named axes, buttons and keys that the host sets: an axis holds its value, a press lasts one frame.</summary>
     public static class Input
@@ -233,7 +233,6 @@ namespace UnityEngine
         public static bool GetKeyDown(string key) { return down.Contains(key.ToLowerInvariant()); }
         public static bool GetKeyDown(KeyCode key) { return GetKeyDown(key.ToString()); }
         public static bool GetKey(string key) { return GetKeyDown(key); }
-        public static bool GetKey(KeyCode key) { return GetKeyDown(key); }
     }
 
     public static class Application
@@ -247,8 +246,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { if (Host.Log != null) Host.Log.WriteLine(message); }
-        public static void LogWarning(object message) { Log(message); }
-        public static void LogError(object message) { Log(message); }
     }
 
     public static class Screen

@@ -157,14 +157,12 @@ namespace UnityEngine
             return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
         }
         public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>()
         {
             List<T> found = new List<T>();
             Collect(this, found);
             return found.ToArray();
         }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(); }
         static void Collect<T>(GameObject go, List<T> found)
         {
             found.AddRange(go.GetComponents<T>());
@@ -206,7 +204,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled = true;
-        public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -218,7 +215,6 @@ namespace UnityEngine
         {
             Host.invokes.Add(new Host.Pending(Time.time + time, this, methodName));
         }
-        public void CancelInvoke() { Host.invokes.RemoveAll(p => p.target == this); }
     }
 
     public class Transform : Component, IEnumerable
@@ -266,7 +262,6 @@ namespace UnityEngine
         public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
-        public Transform root { get { return parentT == null ? this : parentT.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
@@ -276,7 +271,6 @@ namespace UnityEngine
             foreach (Transform c in children) if (c.gameObject.name == childName) return c;
             return null;
         }
-        public Transform Find(string childName) { return FindChild(childName); }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -313,7 +307,6 @@ namespace UnityEngine
             return new Vector3(Div0(v.x, localScl.x), Div0(v.y, localScl.y), Div0(v.z, localScl.z));
         }
         static float Div0(float a, float b) { return b == 0 ? 0 : a / b; }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         /// <summary>A local vector to world space, with rotation and scale but not position.</summary>
         public Vector3 TransformVector(Vector3 v)
         {
@@ -325,7 +318,6 @@ namespace UnityEngine
         public void Translate(Vector3 translation) { position += rotation * translation; }
 
         public void Rotate(float x, float y, float z) { localRotation = localRot * Quaternion.Euler(x, y, z); }
-        public void Rotate(Vector3 eulers) { Rotate(eulers.x, eulers.y, eulers.z); }
         public void Rotate(Vector3 axis, float angle) { localRotation = localRot * Quaternion.AngleAxis(angle, axis); }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {

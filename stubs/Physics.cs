@@ -13,15 +13,11 @@ namespace UnityEngine
         public Collider collider;
         public Vector3 point;
         public float distance;
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     public class Collision
     {
         public Collider collider;
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     [Flags]
@@ -100,7 +96,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
         internal override Bounds LocalBox() { return sharedMesh == null ? new Bounds() : sharedMesh.bounds; }
     }
 
@@ -130,7 +125,6 @@ namespace UnityEngine
             if (ignore) { ignored.Add((layer1, layer2)); ignored.Add((layer2, layer1)); }
             else { ignored.Remove((layer1, layer2)); ignored.Remove((layer2, layer1)); }
         }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored.Contains((layer1, layer2)); }
 
         /// <summary>The world axis-aligned box around a local box: centre through the transform, extents through its absolute matrix.</summary>
         internal static Bounds WorldBox(Transform t, Bounds local)
@@ -187,10 +181,6 @@ namespace UnityEngine
             List<RaycastHit> hits = Cast(origin, direction, maxDistance);
             hitInfo = hits.FirstOrDefault();
             return hits.Count > 0;
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity)
-        {
-            return Cast(origin, direction, maxDistance).Count > 0;
         }
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity)
         {
