@@ -96,8 +96,11 @@ public class Game
         Play("axis MoveH 0", "axis MoveV 0", "frames 1");
     }
 
-    static float X(int tile) { return -20f + GridHolder.GridSquareSize * (tile + 0.5f); }
-    static float Z(int tile) { return -25f + GridHolder.GridSquareSize * (tile + 0.5f); }
+    /// <summary>The world x and z of a tile's centre, and the tile under a world x or z.</summary>
+    public static float X(int tile) { return -20f + GridHolder.GridSquareSize * (tile + 0.5f); }
+    public static float Z(int tile) { return -25f + GridHolder.GridSquareSize * (tile + 0.5f); }
+    public static int TileX(float x) { return (int)((x + 20f) / GridHolder.GridSquareSize); }
+    public static int TileZ(float z) { return (int)((z + 25f) / GridHolder.GridSquareSize); }
 
     /// <summary>Player 1 walks to x, z and drops a stake aimed with the snap stick; an end stake also waits for the slice.</summary>
     void Stake(float x, float z, int snapH, int snapV, bool isEnd)

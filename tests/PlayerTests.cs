@@ -62,18 +62,22 @@ public class PlayerTests
         Assert.Contains("score 0-0", shown);
     }
 
-    static int Tile(float position) { return Mathf.Clamp((int)((position + 20f) / GridHolder.GridSquareSize), 2, 21); }
-    static float Centre(int tile) { return -20f + GridHolder.GridSquareSize * (tile + 0.5f); }
+    /// <summary>Plays until the first powerup has landed.</summary>
+    static GameObject LandedPowerup(Game game)
+    {
+        for (int i = 0; i < 50 && !(game.Grid.powerups.Count > 0 && game.Grid.powerups[0].GetComponent<HandlePowerup>().FellFromSky); i++)
+            game.Play("frames 10");
+        return game.Grid.powerups[0];
+    }
 
     [Fact]
     public void ACutAroundAPowerupClaimsItForTheTeamWhoseHudShowsItsEffect()
     {
         Game game = new Game(StartRound);
-        for (int i = 0; i < 50 && !(game.Grid.powerups.Count > 0 && game.Grid.powerups[0].GetComponent<HandlePowerup>().FellFromSky); i++)
-            game.Play("frames 10");
-        Vector3 powerup = game.Grid.powerups[0].transform.position;
+        Vector3 powerup = LandedPowerup(game).transform.position;
 
-        game.WalkTo(Centre(Tile(powerup.x)), -25f + GridHolder.GridSquareSize * (Tile(powerup.z + 5f) + 0.5f));
+        // Player 1 stands on the powerup's tile, or the next one in from the border, and cuts the square around itself.
+        game.WalkTo(X(Mathf.Clamp(TileX(powerup.x), 2, 21)), Z(Mathf.Clamp(TileZ(powerup.z), 2, 21)));
         string shown = game.Show(Lines(SquareAroundPlayerOne, new[] { "frames 5" }));
 
         Assert.Contains("YELLOW TEAM +STAKE RADIUS", shown);
@@ -87,9 +91,7 @@ public class PlayerTests
     public void AnUnclaimedPowerupShrinksAwayAfterTwentyFiveSeconds()
     {
         Game game = new Game(StartRound);
-        for (int i = 0; i < 50 && !(game.Grid.powerups.Count > 0 && game.Grid.powerups[0].GetComponent<HandlePowerup>().FellFromSky); i++)
-            game.Play("frames 10");
-        GameObject powerup = game.Grid.powerups[0];
+        GameObject powerup = LandedPowerup(game);
 
         game.Play("frames 1240");
         Assert.True(powerup != null);
