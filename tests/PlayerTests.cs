@@ -33,6 +33,27 @@ public class PlayerTests
         Assert.Equal(afterDash, game.Manager.players[0].transform.position);
     }
 
+    /// <summary>How far player 1 runs along x in 50 frames with the stick held, then stopped.</summary>
+    static float Run(Game game, int direction)
+    {
+        float start = game.Manager.players[0].transform.position.x;
+        game.Play("axis MoveH " + direction, "frames 50", "axis MoveH 0", "frames 20");
+        return Mathf.Abs(game.Manager.players[0].transform.position.x - start);
+    }
+
+    [Fact]
+    public void AStakeRetractedOrADashFinishedGivesBackTheTunedSpeed()
+    {
+        Game game = new Game(StartRound);
+        float atRoundStart = Run(game, 1);
+
+        game.Play("press Cut", "frames 30", "press Retract", "frames 30");
+        Assert.InRange(Run(game, -1), atRoundStart - 0.5f, atRoundStart + 0.5f);
+
+        game.Play("press Dash", "frames 60");
+        Assert.InRange(Run(game, 1), atRoundStart - 0.5f, atRoundStart + 0.5f);
+    }
+
     [Fact]
     public void APlantSpreadsAndScoresFiftyWhenItsTileIsCutOut()
     {
