@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics, kept plain: colliders are axis-aligned boxes under their object's transform,
 // rays test them, a Rigidbody with gravity falls until it rests on a solid collider, velocity moves it, and
-// overlaps send OnCollisionEnter/Stay/Exit and OnTriggerEnter to the scripts of both objects.
+// a solid box that moved into another is put back to touch the face it crossed, and overlaps send
+// OnCollisionEnter/Stay/Exit and OnTriggerEnter to the scripts of both objects.
 // Not Unity's physics engine; written from the game's calls.
 using System;
 using System.Collections.Generic;
@@ -106,9 +107,10 @@ namespace UnityEngine
         static List<Rigidbody> bodies = new List<Rigidbody>();
         static HashSet<(int, int)> ignored = new HashSet<(int, int)>();
         static Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
+        static Dictionary<Collider, Bounds> lastBoxes = new Dictionary<Collider, Bounds>();
         const float Eps = 1e-3f;
 
-        internal static void Reset() { colliders.Clear(); bodies.Clear(); ignored.Clear(); contacts.Clear(); }
+        internal static void Reset() { colliders.Clear(); bodies.Clear(); ignored.Clear(); contacts.Clear(); lastBoxes.Clear(); }
         internal static void Register(Component c)
         {
             if (c is Collider) colliders.Add((Collider)c);
@@ -230,7 +232,9 @@ namespace UnityEngine
                     body.transform.position += move;
                     foreach (Collider own in body.GetComponents<Collider>().Where(Live)) boxes[own] = own.bounds;
                 }
+                PutBack(body, live, boxes);
             }
+            lastBoxes = boxes;
 
             Dictionary<(Collider, Collider), bool> now = new Dictionary<(Collider, Collider), bool>();
             foreach (Rigidbody body in bodies.ToList())
@@ -260,6 +264,41 @@ namespace UnityEngine
             foreach (var pair in contacts)
                 if (!now.ContainsKey(pair.Key) && !pair.Value) Both(pair.Key, "OnCollisionExit", false);
             contacts = now;
+        }
+
+        /// <summary>
+        /// A solid box of the body that moved since the last step into another solid box, beside it then, goes back
+        /// along x or z to touch the face it crossed; only what it moved in is undone, so what grew around it stays.
+        /// </summary>
+        static void PutBack(Rigidbody body, List<Collider> live, Dictionary<Collider, Bounds> boxes)
+        {
+            foreach (Collider own in body.GetComponents<Collider>().Where(c => Live(c) && !c.isTrigger))
+            {
+                Bounds was;
+                if (!lastBoxes.TryGetValue(own, out was)) continue;
+                foreach (Collider other in live)
+                {
+                    if (other.isTrigger || other == own || ignored.Contains((own.gameObject.layer, other.gameObject.layer))) continue;
+                    Bounds now = boxes[own], s = boxes[other], otherWas;
+                    if (!lastBoxes.TryGetValue(other, out otherWas)) otherWas = s;
+                    if (!Overlap(now, s, -Eps) || was.min.y >= otherWas.max.y - Eps || was.max.y <= otherWas.min.y + Eps) continue;
+                    if (other.attachedRigidbody == body) continue;
+                    Vector3 moved = now.center - was.center;
+                    float x = Back(was.min.x, was.max.x, otherWas.min.x, otherWas.max.x, now.min.x, now.max.x, s.min.x, s.max.x, moved.x);
+                    float z = Back(was.min.z, was.max.z, otherWas.min.z, otherWas.max.z, now.min.z, now.max.z, s.min.z, s.max.z, moved.z);
+                    if (x == 0 && z == 0) continue;
+                    body.transform.position += x != 0 && (z == 0 || Math.Abs(x) <= Math.Abs(z)) ? new Vector3(x, 0, 0) : new Vector3(0, 0, z);
+                    foreach (Collider c in body.GetComponents<Collider>().Where(Live)) boxes[c] = c.bounds;
+                }
+            }
+        }
+
+        /// <summary>Along one axis: how far back a box goes to touch the face it crossed, at most what it moved; 0 if it crossed none.</summary>
+        static float Back(float wasMin, float wasMax, float otherWasMin, float otherWasMax, float min, float max, float otherMin, float otherMax, float moved)
+        {
+            if (wasMax <= otherWasMin + Eps && max > otherMin + Eps) return -Math.Min(max - otherMin, Math.Max(moved, 0f));
+            if (wasMin >= otherWasMax - Eps && min < otherMax - Eps) return Math.Min(otherMax - min, Math.Max(-moved, 0f));
+            return 0f;
         }
 
         static void Both((Collider, Collider) pair, string message, bool trigger)

@@ -16,7 +16,12 @@ public class PlayerTests
         shown = game.Show("press Dash", "frames 30");
         Assert.Contains("player P2 team 2: at (24.7, 0.0, -10.0) stunned (Stun)", shown);
 
-        Assert.Contains("player P2 team 2: at (25.1, 0.0, -10.0) (Blue)", game.Show("frames 60"));
+        Assert.Contains("player P2 team 2: at (25.0, 0.0, -10.0) (Blue)", game.Show("frames 60"));
+
+        // Running on, player 1 stops short of the opponent and does not push it.
+        shown = game.Show("axis MoveH 1", "frames 100", "axis MoveH 0", "frames 1");
+        Assert.Contains("player P1 team 1: at (24.0, 0.0, -10.0)", shown);
+        Assert.Contains("player P2 team 2: at (25.0, 0.0, -10.0)", shown);
     }
 
     [Fact]
