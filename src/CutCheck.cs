@@ -217,6 +217,7 @@ public class CutCheck : MonoBehaviour
                         node = new Node(index, currPt.Value, (PointDirection)i);
                         closedList.AddLast(node); // shouldn't be necessary, but hey
                         currPt = node;
+                        openList.Clear(); // found: the outer loop ends here too
                         break;
                     }
                 }
@@ -241,8 +242,8 @@ public class CutCheck : MonoBehaviour
             }
         }
 
-        // If the open list runs out, currPt is the last node expanded, so success depends on which
-        // node that was.
+        // The search ends on the node found, or, if the open list runs out, on the last node
+        // expanded, so success depends on which node that was.
         if (currPt.Value == endIndex || intermediates.Contains(currPt.Value))
         {
             WorkBackThroughList(cutGrid, currPt, closedList, startIndex);
@@ -259,6 +260,9 @@ public class CutCheck : MonoBehaviour
     /// </summary>
     private void WorkBackThroughList(List<GameObject> cutGrid, Node initNode, LinkedList<Node> closedList, int startIndex)
     {
+        // Each traversal's points replace the last one's.
+        checkedPts.Clear();
+        currCutPts.Clear();
         Node path = initNode;
         while (path != null && path.Value != startIndex)
         {
@@ -279,11 +283,11 @@ public class CutCheck : MonoBehaviour
         }
         Debug.Log("orig pts: " + origPoints);
 
-        // A path of two points or fewer encloses nothing, and checkedPts becomes null, which
+        // A path of two points or fewer encloses nothing, and checkedPts is left empty, which
         // callers of CheckedPoints see.
         if (checkedPts.Count <= 2) // just 1 point - useless
         {
-            checkedPts = null;
+            checkedPts.Clear();
             return;
         }
 

@@ -590,9 +590,9 @@ public class CutScript : MonoBehaviour
     {
         for (int i = 0; i < shapesForCutting.Count; i++)
         {
-            // Starts the timer on the first shapes in the grid's list, counted by how many
-            // triangles were just built.
-            gridHolder.cutShapes[i].GetComponent<SwitchRenderQueue>().ShouldStartTimer = true;
+            // Starts the timer on the shapes just added at the end of the grid's list, one per
+            // triangle just built.
+            gridHolder.cutShapes[gridHolder.cutShapes.Count - shapesForCutting.Count + i].GetComponent<SwitchRenderQueue>().ShouldStartTimer = true;
         }
 
         shapesForCutting.Clear();

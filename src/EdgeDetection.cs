@@ -65,12 +65,11 @@ public class EdgeDetection : MonoBehaviour
                     {
                         GetComponent<Animator>().SetTrigger("falling");
                         GetComponent<Animator>().SetBool("roundStart", false);
+                        // Mass is multiplied once, on that first frame; Reset divides it back.
+                        GetComponent<Rigidbody>().mass *= 20;
                     }
                     shouldFall = true;
                     GetComponent<CameraRelativeMovement>().SpeedModifier = 0;
-                    // Mass is multiplied every physics frame the player stays over a cut, so it
-                    // grows far beyond 20 times; Reset divides only once.
-                    GetComponent<Rigidbody>().mass *= 20;
                 }
             }
         }

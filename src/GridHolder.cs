@@ -416,6 +416,7 @@ public class GridHolder : MonoBehaviour
 				{
 					Destroy(particles[i]);
 					particles.RemoveAt(i);
+					i--;
 				}
 			}
 		}
@@ -757,13 +758,14 @@ public class GridHolder : MonoBehaviour
 				}
 				reverseQ.Enqueue(tempChecker);
 			}
-		// Bordering cut-line tiles are appended after the filled tiles. A tile can appear more
-		// than once if it borders several filled tiles.
+		// Bordering cut-line tiles are appended after the filled tiles, once each even if they
+		// border several filled tiles.
 		int helperChecker;
 		while (helperReverseQ.Count > 0)
 		{
 			helperChecker = helperReverseQ.Dequeue();
-			reverseQ.Enqueue(helperChecker);
+			if (!reverseQ.Contains(helperChecker))
+				reverseQ.Enqueue(helperChecker);
 		}
 			List<int> checkerList = new List<int>();
 			while (reverseQ.Count > 0)
@@ -784,7 +786,7 @@ public class GridHolder : MonoBehaviour
 				TheIndexQueue.Enqueue(currIndex);
 				checkerList.Add(currIndex);
 			}
-			NumTilesCut = checkerList.Count;
+			NumTilesCut += checkerList.Count;
 			// Splits the cut tiles into runs along the ±NumTilesAcross direction. Each run is
 			// queued as one rectangle of four corners, so a tall straight area needs one shape
 			// instead of one per tile.
@@ -864,6 +866,13 @@ public class GridHolder : MonoBehaviour
 		RaycastHit[] hits = Physics.RaycastAll(Tiles[firstIndex].transform.position, playerDir, distance);
 		
 		IntermediateCheck(hits, firstIndex, secondIndex);
+		// A line stopped by a protected tile cuts nothing: its ends stay as they are and no fill
+		// runs for it.
+		if (lineIsProtected)
+		{
+			currIntermediates.Clear();
+			return false;
+		}
 		if (!currIntermediates.Contains(firstIndex))
 		{
 			currIntermediates.Add(firstIndex);
@@ -1062,6 +1071,7 @@ public class GridHolder : MonoBehaviour
 	public void Reset()
 	{
 
+		Destroy(groundTexInstance);
 		groundTexInstance = Instantiate(groundTex) as Texture2D;
 		((MeshRenderer)(ground.transform.FindChild("Quad").gameObject.GetComponent<MeshRenderer>())).material.mainTexture = groundTexInstance;
 		foreach (GameObject shape in cutShapes)

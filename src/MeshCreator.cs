@@ -64,6 +64,7 @@ public class MeshCreator
 		// set the mesh to the game object
 		cutShape.GetComponent<MeshFilter>().sharedMesh = new Mesh();
 		cutShape.GetComponent<MeshFilter>().sharedMesh.Clear ();
+		Object.Destroy(cutShape.GetComponent<MeshFilter>().sharedMesh);
 		cutShape.GetComponent<MeshFilter>().sharedMesh = cutMesh;
 
 

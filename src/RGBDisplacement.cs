@@ -38,6 +38,10 @@ public class RGBDisplacement : MonoBehaviour {
         material = new Material(Shader.Find("Hidden/RGBDisplacement"));
     }
 
+    void OnDestroy() {
+        Destroy(material);
+    }
+
     void OnRenderImage (RenderTexture source, RenderTexture destination) {
 
         // Zero intensity bypasses the material entirely and copies the frame unchanged.

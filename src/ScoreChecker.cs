@@ -96,29 +96,27 @@ public class ScoreChecker : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses the z gap of one edge as base and another edge's length as height, e.g. z gap 2 and
-    /// length 3 gives 3.
+    /// Half the length of the cross product of two edges, e.g. legs 2 and 3 at a right angle
+    /// give 3.
     /// </summary>
     private float calcTriangleArea(Vector3 pt1, Vector3 pt2, Vector3 pt3)
     {
-        float xDif = Mathf.Abs(pt1.z - pt2.z);
-        float yDist = (pt2 - pt3).magnitude;
-
-        return 0.5f * xDif * yDist;
+        return 0.5f * Vector3.Cross(pt2 - pt1, pt3 - pt1).magnitude;
     }
 
     /// <summary>
-    /// Re-sends lastScoreChange for the last scoring team and then clears it.
+    /// Takes lastScoreChange back from the last scoring team, sends the negative change, and then
+    /// clears it.
     /// </summary>
     public void UndoLastScoreChange()
     {
         if (teamOneScoredLast)
         {
-            UpdateScore(teamOneScoredLast, ref team1Score, lastScoreChange);
+            UpdateScore(teamOneScoredLast, ref team1Score, -lastScoreChange);
         }
         else
         {
-            UpdateScore(teamOneScoredLast, ref team2Score, lastScoreChange);
+            UpdateScore(teamOneScoredLast, ref team2Score, -lastScoreChange);
         }
         lastScoreChange = 0;
     }
@@ -126,6 +124,7 @@ public class ScoreChecker : MonoBehaviour
     private void UpdateScore(bool isOnTeamOne, ref float teamScore, float scoreToAdd)
     {
         scoreEvent.Invoke(isOnTeamOne, scoreToAdd);
+        teamScore += scoreToAdd;
     }
 
     /// <summary>
@@ -134,6 +133,8 @@ public class ScoreChecker : MonoBehaviour
     public void UpdateTheScore(bool isOnTeamOne, float scoreToAdd)
     {
         scoreEvent.Invoke(isOnTeamOne, scoreToAdd);
+        lastScoreChange = scoreToAdd;
+        teamOneScoredLast = isOnTeamOne;
 
         if (isOnTeamOne)
         {

@@ -12,8 +12,7 @@ public class SwitchRenderQueue : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        // The timer is never reset after firing, so a second trigger applies the change on its
-        // next frame.
+        // The timer goes back to zero each time it fires, so a second trigger waits two seconds too.
         switchTimer = 0;
 	}
 	
@@ -28,6 +27,7 @@ public class SwitchRenderQueue : MonoBehaviour {
             {
                 GetComponent<Renderer>().material.renderQueue -= 2;
                 ShouldStartTimer = false;
+                switchTimer = 0;
             }
         }
 	}

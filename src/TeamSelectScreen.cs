@@ -186,8 +186,8 @@ public class TeamSelectScreen : MenuTag {
             }
         }
 
-        // Any free slot means the lobby is no longer full, so the start banner is hidden.
-        if (startBanner.activeSelf) {
+        // A freed slot means the lobby is no longer full, so the start banner is hidden.
+        if (currBox != null && startBanner.activeSelf) {
             startBanner.SetActive(false);
         }
     }

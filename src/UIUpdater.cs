@@ -187,14 +187,14 @@ public class UIUpdater : MonoBehaviour {
         t2ScoreBar.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Mathf.Clamp(t2StartWidth + (team2Score/maxScore)*700, t2StartWidth, t2StartWidth + 700));
 
         if (team1Score != team1ScoreLerp) {
-            // Smooth out transition between scores
-            team1Score = Mathf.Round(Mathf.Lerp(team1Score, team1ScoreLerp, Mathf.Max(team1Score/team1ScoreLerp, 0.1f)));
+            // Smooth out transition between scores; rounding up keeps a small gap from sticking
+            team1Score = Mathf.Ceil(Mathf.Lerp(team1Score, team1ScoreLerp, Mathf.Max(team1Score/team1ScoreLerp, 0.1f)));
             scoreText[0].text = "Yellow Team: " + team1Score;
             // The tick sound plays on every frame the displayed score is still moving.
             GetComponent<AudioSource>().Play();
         }
         if (team2Score != team2ScoreLerp) {
-            team2Score = Mathf.Round(Mathf.Lerp(team2Score, team2ScoreLerp, Mathf.Max(team2Score/team2ScoreLerp, 0.1f)));
+            team2Score = Mathf.Ceil(Mathf.Lerp(team2Score, team2ScoreLerp, Mathf.Max(team2Score/team2ScoreLerp, 0.1f)));
             scoreText[1].text = "Blue Team: " + team2Score;
             GetComponent<AudioSource>().Play();
         }

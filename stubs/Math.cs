@@ -180,6 +180,7 @@ namespace UnityEngine
         public static float Max(float a, float b) { return Math.Max(a, b); }
         // Unity rounds halves to the even number.
         public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
+        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
         public static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
         public static int Clamp(int v, int min, int max) { return v < min ? min : (v > max ? max : v); }
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }

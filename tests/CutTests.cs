@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 using static Game;
 
@@ -17,6 +18,33 @@ public class CutTests
         Assert.Contains("9 holes, 6 cut shapes", shown);
         Assert.Contains("score 90-0", shown);
         Assert.Contains("    Yellow Team: 90\n", shown);
+
+        // Two seconds after the cut, every shape it raised has had its render queue switched.
+        game.Play("frames 20");
+        Assert.All(game.Grid.cutShapes, shape => Assert.Equal(1998, shape.GetComponent<Renderer>().material.renderQueue));
+    }
+
+    [Fact]
+    public void ALineThatClosesTwoAreasAtOnceScoresEveryTileOfBothOnce()
+    {
+        Game game = new Game(StartRound);
+        int i = 11, j = 10;
+
+        // Three rows and the right column of a 3 x 6 block; the left column, drawn last, closes an area above and one below the middle row.
+        game.Stake(X(i - 1), Z(j - 2) - 4f, 0, 1, false);
+        game.Stake(X(i + 1), Z(j - 2) - 4f, 0, 1, true);
+        game.Stake(X(i - 1) - 4f, Z(j), 1, 0, false);
+        game.Stake(X(i + 1) + 4f, Z(j), -1, 0, true);
+        game.Stake(X(i - 1), Z(j + 3) + 4f, 0, -1, false);
+        game.Stake(X(i + 1), Z(j + 3) + 4f, 0, -1, true);
+        game.Stake(X(i + 1) + 4f, Z(j - 2), -1, 0, false);
+        game.Stake(X(i + 1) + 4f, Z(j + 3), -1, 0, true);
+        game.Stake(X(i - 1) - 4f, Z(j - 2), 1, 0, false);
+        game.Stake(X(i - 1) - 4f, Z(j + 3), 1, 0, true);
+
+        string shown = game.Show("frames 100");
+        Assert.Contains("0 cut line, 18 holes, 12 cut shapes", shown);
+        Assert.Contains("score 180-0", shown);
     }
 
     [Fact]
@@ -31,7 +59,7 @@ public class CutTests
     }
 
     [Fact]
-    public void AProtectedTileOnTheLineStopsItsMiddleFromBeingCut()
+    public void AProtectedTileOnTheLineStopsTheWholeLine()
     {
         Game game = new Game(StartRound);
         GridTile middle = game.Grid.Tiles[5 * 24 + 6].GetComponent<GridTile>();
@@ -40,7 +68,7 @@ public class CutTests
         string shown = game.Show(OneLine);
 
         Assert.Equal(GridTile.TileState.Protected, middle.State);
-        Assert.Contains("2 cut line, 0 holes", shown);
+        Assert.Contains(" 0 cut line, 0 holes", shown);
     }
 
     [Fact]

@@ -103,7 +103,7 @@ public class Game
     public static int TileZ(float z) { return (int)((z + 25f) / GridHolder.GridSquareSize); }
 
     /// <summary>Player 1 walks to x, z and drops a stake aimed with the snap stick; an end stake also waits for the slice.</summary>
-    void Stake(float x, float z, int snapH, int snapV, bool isEnd)
+    public void Stake(float x, float z, int snapH, int snapV, bool isEnd)
     {
         WalkTo(x, z);
         Play("axis SnapH " + snapH, "axis SnapV " + snapV, "frames 2", "press Cut", isEnd ? "frames 40" : "frames 30", "axis SnapH 0", "axis SnapV 0");

@@ -140,5 +140,6 @@ public class PlayerTests
         Assert.Contains("score 90-50", shown);
         Assert.Contains("    eliminated\n", shown);
         Assert.Contains("    Blue Team: 50\n", shown);
+        Assert.Equal(1f, game.Manager.players[0].GetComponent<Rigidbody>().mass);
     }
 }
