@@ -20,7 +20,7 @@ public class Banner : MonoBehaviour {
         // Zero X scale hides the banner so it can widen from nothing.
         GetComponent<RectTransform>().localScale = Vector3.up + Vector3.forward;
         roundText.GetComponent<RectTransform>().localPosition = 
-            Vector3.right * (float)theCamera.pixelWidth * -2f;
+            Vector3.right * theCamera.pixelWidth * -2f;
         roundTextOrigPos = roundText.GetComponent<RectTransform>().localPosition;
     }
 	

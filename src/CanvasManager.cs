@@ -154,8 +154,7 @@ public class CanvasManager : MonoBehaviour
     {
         if (theScreen != null)
         {
-            bool isMenu = theScreen.GetComponent<MenuTag>().IsMenu;
-            return isMenu;
+            return theScreen.GetComponent<MenuTag>().IsMenu;
         }
 
         return false;

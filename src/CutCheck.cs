@@ -356,15 +356,13 @@ public class CutCheck : MonoBehaviour
     private Node getNode(LinkedList<Node> list, int value)
     {
         // SingleOrDefault throws if two nodes share a value.
-        Node find = list.SingleOrDefault(a => a.Value == value);
-        return find;
+        return list.SingleOrDefault(a => a.Value == value);
     }
 
     private GridPointInfo getGridPointInfo(List<GameObject> cutGrid, int index)
     {
         // Negative indices, such as the -1 sentinel, return null instead of being used to index
         // the list.
-        GridPointInfo gpi = (index < 0) ? null : cutGrid[index].GetComponent<GridPointInfo>();
-        return gpi;
+        return (index < 0) ? null : cutGrid[index].GetComponent<GridPointInfo>();
     }
 }

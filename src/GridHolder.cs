@@ -108,7 +108,7 @@ public class GridHolder : MonoBehaviour
 	// Use this for initialization
 	void Awake () {
 		ground = FindObjectOfType<PlantManager>().transform.parent.gameObject;
-		groundTexInstance = Instantiate(groundTex) as Texture2D;
+		groundTexInstance = Instantiate(groundTex);
 		wildPlants = new List<GameObject>();
 		gridSize = 25;
 		gridTiles = new List<GridTileInfo>();
@@ -153,19 +153,19 @@ public class GridHolder : MonoBehaviour
 
 	public void Initialize()
 	{
-		wildPlantContainer = Instantiate(Resources.Load("Prefabs/ObjectContainer") as GameObject) as GameObject;
+		wildPlantContainer = Instantiate(Resources.Load("Prefabs/ObjectContainer") as GameObject);
 		wildPlantContainer.name = "Wild Plant Container";
-		lineContainer = Instantiate(Resources.Load("Prefabs/ObjectContainer") as GameObject) as GameObject;
+		lineContainer = Instantiate(Resources.Load("Prefabs/ObjectContainer") as GameObject);
 		lineContainer.name = "Line Container";
-		shapeContainer = Instantiate(Resources.Load("Prefabs/ObjectContainer") as GameObject) as GameObject;
+		shapeContainer = Instantiate(Resources.Load("Prefabs/ObjectContainer") as GameObject);
 		shapeContainer.name = "Shape Container";
-		gridContainer = Instantiate(Resources.Load("Prefabs/ObjectContainer") as GameObject) as GameObject;
+		gridContainer = Instantiate(Resources.Load("Prefabs/ObjectContainer") as GameObject);
 		gridContainer.name = "Grid Container";
-		powerupContainer = Instantiate(Resources.Load("Prefabs/ObjectContainer") as GameObject) as GameObject;
+		powerupContainer = Instantiate(Resources.Load("Prefabs/ObjectContainer") as GameObject);
 		powerupContainer.name = "Powerup Container";
-		tileContainer = Instantiate(Resources.Load("Prefabs/ObjectContainer") as GameObject) as GameObject;
+		tileContainer = Instantiate(Resources.Load("Prefabs/ObjectContainer") as GameObject);
 		tileContainer.name = "Tile Container";
-		particleContainer = Instantiate(Resources.Load("Prefabs/ObjectContainer") as GameObject) as GameObject;
+		particleContainer = Instantiate(Resources.Load("Prefabs/ObjectContainer") as GameObject);
 		particleContainer.name = "ParticleContainer";
 		// The arena edges are built from the renderer bounds before any tile exists, so they do
 		// not depend on createGrid having run.
@@ -213,10 +213,10 @@ public class GridHolder : MonoBehaviour
 		Mesh bottomBoundary = MeshCreator.CreatePlaneMesh(1.0f, 10.0f, bottomRight, bottomLeft);
 		Mesh leftBoundary = MeshCreator.CreatePlaneMesh(1.0f, 10.0f, bottomLeft, topLeft);
 
-		GameObject top = Instantiate(Resources.Load("Prefabs/Boundary") as GameObject) as GameObject;
-		GameObject right = Instantiate(Resources.Load("Prefabs/Boundary") as GameObject) as GameObject;
-		GameObject bottom = Instantiate(Resources.Load("Prefabs/Boundary") as GameObject) as GameObject;
-		GameObject left = Instantiate(Resources.Load("Prefabs/Boundary") as GameObject) as GameObject;
+		GameObject top = Instantiate(Resources.Load("Prefabs/Boundary") as GameObject);
+		GameObject right = Instantiate(Resources.Load("Prefabs/Boundary") as GameObject);
+		GameObject bottom = Instantiate(Resources.Load("Prefabs/Boundary") as GameObject);
+		GameObject left = Instantiate(Resources.Load("Prefabs/Boundary") as GameObject);
 
 		top.GetComponent<MeshFilter>().sharedMesh = topBoundary;
 		right.GetComponent<MeshFilter>().sharedMesh = rightBoundary;
@@ -272,14 +272,14 @@ public class GridHolder : MonoBehaviour
 			if ((i / gridDimensionSize) != gridSizeInt - 1 && (i % gridDimensionSize) != gridSizeInt - 1)
 			{
 				GridTileCenters.Add(new Vector3(location.x + (xStep / 2), location.y, location.z + (zStep / 2)));
-				GameObject newTile = Instantiate(Resources.Load("Prefabs/TilePrefab") as GameObject) as GameObject;
+				GameObject newTile = Instantiate(Resources.Load("Prefabs/TilePrefab") as GameObject);
 				// The index is taken from Tiles.Count before the Add below, so it equals the
 				// tile's position in Tiles and in cutGrid.
 				newTile.GetComponent<GridTile>().SetIndex(Tiles.Count);
 				newTile.GetComponent<GridTile>().Location = GridTileCenters[GridTileCenters.Count - 1];
 				newTile.transform.SetParent(tileContainer.transform);
 
-				GameObject newCutPoint = Instantiate(Resources.Load("Prefabs/CutGridPrefab") as GameObject) as GameObject;
+				GameObject newCutPoint = Instantiate(Resources.Load("Prefabs/CutGridPrefab") as GameObject);
 				newCutPoint.GetComponent<GridPointInfo>().Initialize(Tiles.Count, NumTilesAcross);
 				newCutPoint.transform.position = newTile.GetComponent<GridTile>().Location;
 				newCutPoint.transform.SetParent(gridContainer.transform);
@@ -359,12 +359,12 @@ public class GridHolder : MonoBehaviour
 					int rand = Random.Range(0, 2);
 					if (rand == 0)
 					{
-						powerups.Add(Instantiate(Resources.Load("Prefabs/PowerupAsteroid") as GameObject) as GameObject);
+						powerups.Add(Instantiate(Resources.Load("Prefabs/PowerupAsteroid") as GameObject));
 						powerups[powerups.Count - 1].GetComponent<HandlePowerup>().SetPowerupType(HandlePowerup.PowerupType.Speed);
 					}
 					else
 					{
-						powerups.Add(Instantiate(Resources.Load("Prefabs/PowerupAsteroid2") as GameObject) as GameObject);
+						powerups.Add(Instantiate(Resources.Load("Prefabs/PowerupAsteroid2") as GameObject));
 						powerups[powerups.Count - 1].GetComponent<HandlePowerup>().SetPowerupType(HandlePowerup.PowerupType.Radius);
 					}
 					int powerupPosition = Random.Range(0, Tiles.Count);
@@ -452,17 +452,14 @@ public class GridHolder : MonoBehaviour
 
 	public void CheckTiles(int startPoint, int endPoint, bool isOnTeamOne)
 	{
-		// This is the same list object as currIntermediates, not a copy. It is cleared at the end
-		// of the method.
-		List<int> currIntermediatesReverse = currIntermediates;
 		// For each tile on the new line, tries to flood fill from its four direct neighbours in
 		// the order -1, +1, +N, -N. After the first fill that succeeds it moves to the next line
 		// tile. The last direction has no continue because it is already the last check.
-		for (int i = 0; i < currIntermediatesReverse.Count; i++)
+		for (int i = 0; i < currIntermediates.Count; i++)
 		{
-			if (!checkState(currIntermediatesReverse[i] - 1))
+			if (!checkState(currIntermediates[i] - 1))
 			{
-				if (!queueFloodFill(currIntermediatesReverse[i] - 1, isOnTeamOne))
+				if (!queueFloodFill(currIntermediates[i] - 1, isOnTeamOne))
 				{
 					breakOutOfFill();
 				}
@@ -472,9 +469,9 @@ public class GridHolder : MonoBehaviour
 					continue;
 				}
 			}
-			if (!checkState(currIntermediatesReverse[i] + 1))
+			if (!checkState(currIntermediates[i] + 1))
 			{
-				if (!queueFloodFill(currIntermediatesReverse[i] + 1, isOnTeamOne))
+				if (!queueFloodFill(currIntermediates[i] + 1, isOnTeamOne))
 				{
 					breakOutOfFill();
 				}
@@ -484,9 +481,9 @@ public class GridHolder : MonoBehaviour
 					continue;
 				}
 			}
-			if (!checkState(currIntermediatesReverse[i] + NumTilesAcross))
+			if (!checkState(currIntermediates[i] + NumTilesAcross))
 			{
-				if (!queueFloodFill(currIntermediatesReverse[i] + NumTilesAcross, isOnTeamOne))
+				if (!queueFloodFill(currIntermediates[i] + NumTilesAcross, isOnTeamOne))
 				{
 					breakOutOfFill();
 				}
@@ -496,9 +493,9 @@ public class GridHolder : MonoBehaviour
 					continue;
 				}
 			}
-			if (!checkState(currIntermediatesReverse[i] - NumTilesAcross))
+			if (!checkState(currIntermediates[i] - NumTilesAcross))
 			{
-				if (!queueFloodFill(currIntermediatesReverse[i] - NumTilesAcross, isOnTeamOne))
+				if (!queueFloodFill(currIntermediates[i] - NumTilesAcross, isOnTeamOne))
 				{
 					breakOutOfFill();
 				}
@@ -780,7 +777,7 @@ public class GridHolder : MonoBehaviour
 				groundTexInstance.SetPixel(inverseIndex, (currIndex / NumTilesAcross), Color.clear);
 			// Apply uploads the texture after each pixel, so the change shows right away.
 			groundTexInstance.Apply();
-				((MeshRenderer)(ground.transform.FindChild("Quad").gameObject.GetComponent<MeshRenderer>())).material.mainTexture = groundTexInstance;
+				ground.transform.FindChild("Quad").GetComponent<MeshRenderer>().material.mainTexture = groundTexInstance;
 				// TheIndexQueue receives every hole index in the same order the tiles were turned
 				// into holes.
 				TheIndexQueue.Enqueue(currIndex);
@@ -947,7 +944,7 @@ public class GridHolder : MonoBehaviour
 		for (int i = 0; i < currIntermediates.Count; i++)
 		{
 			GameObject scorchMark = Instantiate(Resources.Load("Prefabs/ScorchPrefab") as GameObject,
-				Vector3.zero, Quaternion.identity) as GameObject;
+				Vector3.zero, Quaternion.identity);
 			scorchMark.transform.localScale = Vector3.right * 1.25f * GridSquareSize * .8f + Vector3.up * 2.0f * GridSquareWidth * .8f
 				+ Vector3.forward;
 
@@ -1072,8 +1069,8 @@ public class GridHolder : MonoBehaviour
 	{
 
 		Destroy(groundTexInstance);
-		groundTexInstance = Instantiate(groundTex) as Texture2D;
-		((MeshRenderer)(ground.transform.FindChild("Quad").gameObject.GetComponent<MeshRenderer>())).material.mainTexture = groundTexInstance;
+		groundTexInstance = Instantiate(groundTex);
+		ground.transform.FindChild("Quad").GetComponent<MeshRenderer>().material.mainTexture = groundTexInstance;
 		foreach (GameObject shape in cutShapes)
 		{
 			Destroy(shape);

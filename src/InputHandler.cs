@@ -74,7 +74,6 @@ public class InputHandler : MonoBehaviour
             keyConfig = KeyConfig.NullConfig;
         }
 
-        useKeyboard = isKeyboard;
         ControllerNum = controlNum;
 	}
 

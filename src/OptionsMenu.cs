@@ -98,7 +98,7 @@ public class OptionsMenu : MenuHandler
 
     private void HandleCheckbox()
     {
-        GameObject theObj =( (Transform)currTextLine.transform).gameObject;
+        GameObject theObj = currTextLine.gameObject;
         ManualToggle check = theObj.GetComponent<ManualToggle>();
         // Flips the checkbox first, so the sound check below reads the new value.
         check.Toggle(!(check.IsOn));

@@ -33,7 +33,7 @@ public class Plant : MonoBehaviour {
             // steps to pass.
             if (transform.localScale == Vector3.zero)
                 Destroy(gameObject);
-            transform.localScale = Vector3.Lerp(transform.transform.localScale, 
+            transform.localScale = Vector3.Lerp(transform.localScale, 
                                                 Vector3.zero, 0.05f);
         } else if(transform.localScale.y < mScale) {
             // The target scale stays at 3 even though mScale is 1 or 2, so growth stops once y
@@ -41,7 +41,7 @@ public class Plant : MonoBehaviour {
             if(growDelay > 0) {
                 growDelay--;
             } else {
-                transform.localScale = Vector3.Lerp(transform.transform.localScale,
+                transform.localScale = Vector3.Lerp(transform.localScale,
                                                 Vector3.one * 3f, 0.05f);
             }
         }
