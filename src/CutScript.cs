@@ -131,7 +131,7 @@ public class CutScript : MonoBehaviour
     void Start()
     {
         // Any team number other than 1 is treated as the second team.
-        isOnTeamOne = GetComponent<PlayerIdentifier>().TeamNum == 1 ? true : false;
+        isOnTeamOne = GetComponent<PlayerIdentifier>().TeamNum == 1;
         if (isOnTeamOne)
             laserParticle = Instantiate(Resources.Load("Particle Systems/ps_vfx_lasercut_y")) as GameObject;
         else

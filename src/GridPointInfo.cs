@@ -40,7 +40,7 @@ public class GridPointInfo : MonoBehaviour
 	{
 		// Every direction slot starts at -1, meaning no neighbour; SetConnIndex counts a link only
 		// when a slot goes from -1 to a real index.
-		for (int i = 0; i < 8; ++i)
+		for (int i = 0; i < connectionIndices.Length; ++i)
 		{
 			SetConnIndex ((PointDirection) i, -1);
 		}

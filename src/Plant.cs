@@ -64,7 +64,7 @@ public class Plant : MonoBehaviour {
             Destroy(gameObject, 1f);
             GameObject.Instantiate(partDestroy, transform.position, Quaternion.Euler(-90, 0, 0));
         } else {
-            bool cutter = gHolder.Tiles[mIndex].GetComponent<GridTile>().CutOutByTeamOne ? true : false;
+            bool cutter = gHolder.Tiles[mIndex].GetComponent<GridTile>().CutOutByTeamOne;
             mManager.scoreCheck.UpdateTheScore( cutter, mPointVal);
         }
     }

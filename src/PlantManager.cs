@@ -20,9 +20,9 @@ public class PlantManager : MonoBehaviour {
     /// <summary>
     /// These tables are indexed by GrType, so each holds numGrTypes entries.
     /// </summary>
-    public static float[] mMoveSpeed = new float[2] {1.0f, 0.5f};
-    public static float[] mGrPointVal = new float[2] {10.0f, 50.0f};
-    public static bool[] mPlantable = new bool[2] {true, false};
+    public static float[] mMoveSpeed = new float[numGrTypes] {1.0f, 0.5f};
+    public static float[] mGrPointVal = new float[numGrTypes] {10.0f, 50.0f};
+    public static bool[] mPlantable = new bool[numGrTypes] {true, false};
     private List<Plant> sourcePlants = new List<Plant>();
     private List<Plant> allPlants = new List<Plant>();
 
@@ -30,7 +30,7 @@ public class PlantManager : MonoBehaviour {
     private const int numPlantTypes = (int)PlantType.numPlantTypes;
 
 
-    private static float[] mPlantPointVal = new float[2] {10.0f, 50.0f};
+    private static float[] mPlantPointVal = new float[numPlantTypes] {10.0f, 50.0f};
 
     private float growthTimer;
     // plant tick count type governing variables

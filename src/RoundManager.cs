@@ -79,7 +79,7 @@ public class RoundManager : MonoBehaviour {
 
         // When exactly one team survives, a closed loop gives it the rest of the field. If nobody
         // is alive, the end is still scheduled but no lines are drawn.
-        if ((!team1Alive && team2Alive != false) || (!team2Alive && team1Alive != false))
+        if ((!team1Alive && team2Alive) || (!team2Alive && team1Alive))
         {
             GridHolder holder = GetComponent<GridHolder>();
             Debug.Log("Index 1:" + index1);
@@ -136,7 +136,7 @@ public class RoundManager : MonoBehaviour {
             {
                 Debug.Log("THE RESET YO");
                 // A tie does not move currentRound forward, so the same round is replayed.
-                resetRound(Winner == WinningTeam.tie ? true : false);
+                resetRound(Winner == WinningTeam.tie);
             }
             else
             {

@@ -59,11 +59,11 @@ public class ScoreChecker : MonoBehaviour
 
         if (isTeamOne)
         {
-            team2Score += 50;
+            team2Score += theScoreToAdd;
         }
         else
         {
-            team1Score += 50;
+            team1Score += theScoreToAdd;
         }
 
         scoreEvent.Invoke(!isTeamOne, theScoreToAdd);

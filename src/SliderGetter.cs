@@ -29,8 +29,8 @@ public class SliderGetter : MonoBehaviour
 
     public void ToggleSelect(bool isSelected)
     {
-        unselectImage.enabled = isSelected ? false : true;
-        selectImage.enabled = isSelected ? true : false;
+        unselectImage.enabled = !isSelected;
+        selectImage.enabled = isSelected;
     }
 
     public void ChangeSlider(bool isIncreased)

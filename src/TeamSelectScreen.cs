@@ -132,7 +132,7 @@ public class TeamSelectScreen : MenuTag {
                 boxes[i] = menuInput.ControllerNum;
 
                 // Boxes 0 and 2 will be team one
-                isTeamOne = (i%2 == 0)? true : false;
+                isTeamOne = (i%2 == 0);
 
                 // Assign input to player
                 SetPlayerInput(menuInput, i);
