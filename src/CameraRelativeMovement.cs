@@ -234,13 +234,13 @@ public class CameraRelativeMovement : MonoBehaviour {
     /// </summary>
     private void handleMovement() {
         float forwardV = (input.MoveV() * (speedModifier * speedBoost)) * CurrAcceleration;
-        float down = (input.MoveH() * (speedModifier * speedBoost)) * CurrAcceleration;
+        float rightH = (input.MoveH() * (speedModifier * speedBoost)) * CurrAcceleration;
 
         if (aiEnabled) {
             // AI speed skips CurrAcceleration and speedBoost, so AI players move at full speed
             // from the first tick.
             forwardV = AIspeedV * speedModifier;
-            down = AIspeedH * speedModifier;
+            rightH = AIspeedH * speedModifier;
             AIspeedTimer--;
 
             // AIspeedTimer is redrawn at 50 to 149 ticks, so the AI changes direction about every
@@ -308,7 +308,7 @@ public class CameraRelativeMovement : MonoBehaviour {
         cutSnapTransformObj.transform.LookAt(snapForwardLocation);
         SnapForward = cutSnapTransformObj.transform.forward;
 
-        Vector3 movementVector = (cameraForward * forwardV + TheCamera.transform.right * down) * Time.deltaTime;
+        Vector3 movementVector = (cameraForward * forwardV + TheCamera.transform.right * rightH) * Time.deltaTime;
         transform.position += movementVector;
 
         // Looks away from the movement, so the model's back faces the run direction; dashes then
@@ -513,18 +513,18 @@ public class CameraRelativeMovement : MonoBehaviour {
     private int getNextTile() {
         // Picks among the first N*N-2 tiles, redrawing until the tile is neither a border nor a
         // hole; it loops forever if no such tile exists.
-        int currTile = Random.Range(0, (GridHolder.NumTilesAcross * GridHolder.NumTilesAcross) - 2);
+        int nextTile = Random.Range(0, (GridHolder.NumTilesAcross * GridHolder.NumTilesAcross) - 2);
         if (cutScript.gridHolder != null) {
-            while (cutScript.gridHolder.checkIfBounds(currTile) || cutScript.gridHolder.checkIfHole(currTile)) {
-                currTile = Random.Range(0, (GridHolder.NumTilesAcross * GridHolder.NumTilesAcross) - 2);
+            while (cutScript.gridHolder.checkIfBounds(nextTile) || cutScript.gridHolder.checkIfHole(nextTile)) {
+                nextTile = Random.Range(0, (GridHolder.NumTilesAcross * GridHolder.NumTilesAcross) - 2);
             }
         }
         else {
             // Fallback when no grid is set yet: index 2N, e.g. 20 when N is 10.
-            currTile = GridHolder.NumTilesAcross + GridHolder.NumTilesAcross;
+            nextTile = GridHolder.NumTilesAcross + GridHolder.NumTilesAcross;
         }
 
-        return currTile;
+        return nextTile;
     }
 
     private bool atTile() {

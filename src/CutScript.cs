@@ -495,53 +495,53 @@ public class CutScript : MonoBehaviour
     /// </summary>
     void handleCutPoints()
     {
-        Vector2[] someData = new Vector2[cutPoints.Count];
+        Vector2[] flatPoints = new Vector2[cutPoints.Count];
 
         for (int i = 0; i < cutPoints.Count; i++)
         {
             // Y is dropped so the triangulator works on the flat X/Z plane; height is set back to
             // 1 below.
-            someData[i] = new Vector2(cutPoints[i].x, cutPoints[i].z);
+            flatPoints[i] = new Vector2(cutPoints[i].x, cutPoints[i].z);
         }
 
-        Triangulator someTriangles = new Triangulator(someData);
-        int[] pleaseWork = someTriangles.Triangulate();
+        Triangulator triangulator = new Triangulator(flatPoints);
+        int[] triangleIndices = triangulator.Triangulate();
 
-        Vector3[] polyVectors = new Vector3[someData.Length];
+        Vector3[] polyVectors = new Vector3[flatPoints.Length];
         for (int i = 0; i < polyVectors.Length; i++)
-            polyVectors[i] = new Vector3(someData[i].x, 1, someData[i].y);
+            polyVectors[i] = new Vector3(flatPoints[i].x, 1, flatPoints[i].y);
 
         List<List<Vector3>> shapesForCutting = new List<List<Vector3>>();
         List<List<Vector3>> cutNorms = new List<List<Vector3>>();
 
         // Walks the triangle index list three indices at a time, one triangle per step.
-        for (int i = 0; i + 2 <= pleaseWork.Length; i += 3)
+        for (int i = 0; i + 2 <= triangleIndices.Length; i += 3)
         {
             shapesForCutting.Add(new List<Vector3>());
             shapesForCutting[shapesForCutting.Count - 1].Add(
-                polyVectors[pleaseWork[i]]);
+                polyVectors[triangleIndices[i]]);
             shapesForCutting[shapesForCutting.Count - 1].Add(
-                polyVectors[pleaseWork[i + 1]]);
+                polyVectors[triangleIndices[i + 1]]);
             shapesForCutting[shapesForCutting.Count - 1].Add(
-                polyVectors[pleaseWork[i + 2]]);
+                polyVectors[triangleIndices[i + 2]]);
 
             // Create cut shapes and add it to gridHolder list
             gridHolder.AddCutShape(
                 MeshCreator.Create3DMesh(
                     CutShapePrefab,
-                    polyVectors[pleaseWork[i]],
-                    polyVectors[pleaseWork[i + 1]],
-                    polyVectors[pleaseWork[i + 1]],
-                    polyVectors[pleaseWork[i + 2]],
+                    polyVectors[triangleIndices[i]],
+                    polyVectors[triangleIndices[i + 1]],
+                    polyVectors[triangleIndices[i + 1]],
+                    polyVectors[triangleIndices[i + 2]],
                     0.1f
                     ), GetComponent<PlayerIdentifier>().TeamNum == 1);
 
             // Particles for cut shapes
-            GameObject juice = Instantiate(Resources.Load("Prefabs/cutShapeHighlight")) as GameObject;
-            juice.GetComponent<MeshFilter>().sharedMesh = gridHolder.cutShapes[gridHolder.cutShapes.Count - 1].GetComponent<MeshFilter>().sharedMesh;
-            juice.transform.position = gridHolder.cutShapes[gridHolder.cutShapes.Count - 1].transform.position;
+            GameObject highlight = Instantiate(Resources.Load("Prefabs/cutShapeHighlight")) as GameObject;
+            highlight.GetComponent<MeshFilter>().sharedMesh = gridHolder.cutShapes[gridHolder.cutShapes.Count - 1].GetComponent<MeshFilter>().sharedMesh;
+            highlight.transform.position = gridHolder.cutShapes[gridHolder.cutShapes.Count - 1].transform.position;
             // Subtracting black from black gives a fully transparent start colour for the flash.
-            juice.GetComponent<MeshRenderer>().material.color = Color.black - Color.black;
+            highlight.GetComponent<MeshRenderer>().material.color = Color.black - Color.black;
             Color teamColor = Color.white;
             if (isOnTeamOne)
             {
@@ -554,9 +554,9 @@ public class CutScript : MonoBehaviour
 
             // Flashes white over 0.075 seconds, fades to team colour over 0.25 seconds, then
             // destroys the highlight.
-            LeanTween.color(juice, Color.white, 0.075f).onComplete += () =>
-                LeanTween.color(juice, teamColor, 0.25f).onComplete +=
-                () => Destroy(juice);
+            LeanTween.color(highlight, Color.white, 0.075f).onComplete += () =>
+                LeanTween.color(highlight, teamColor, 0.25f).onComplete +=
+                () => Destroy(highlight);
         }
 
         for (int i = 0; i < shapesForCutting.Count; i++)

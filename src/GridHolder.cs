@@ -596,70 +596,70 @@ public class GridHolder : MonoBehaviour
 	/// </summary>
 	public bool queueFloodFill(int startIndex, bool isOnTeamOne)
 	{
-		Queue<int> DQ = new Queue<int>();
-		Queue<int> BQ = new Queue<int>();
+		Queue<int> searchQueue = new Queue<int>();
+		Queue<int> fillQueue = new Queue<int>();
 		Queue<int> helperQ = new Queue<int>();
-		DQ.Enqueue(startIndex);
+		searchQueue.Enqueue(startIndex);
 
-		BQ.Enqueue(startIndex);
+		fillQueue.Enqueue(startIndex);
 		helperQ.Enqueue(startIndex);
 
-		// visited is indexed like Tiles. The DQ.Contains checks also stop a tile from being queued
-		// twice before it is dequeued.
+		// visited is indexed like Tiles. The searchQueue.Contains checks also stop a tile from being
+		// queued twice before it is dequeued.
 		bool[] visited = new bool[Tiles.Count];
 		for (int i = 0; i < Tiles.Count; i++)
 		{
 			visited[i] = false;
 		}
 		int nextIndex = 0; //is the space where we are right now and going to check its state and its sides
-		bool loop = false;
-		while (DQ.Count > 0)
+		bool reachedBounds = false;
+		while (searchQueue.Count > 0)
 		{
-			nextIndex = DQ.Peek();
-			DQ.Dequeue();
+			nextIndex = searchQueue.Peek();
+			searchQueue.Dequeue();
 
 			// Reaching any Bounds tile means the region is open, so the whole search is abandoned.
 			if (checkIfBounds(nextIndex))
 			{
-				loop = true;
+				reachedBounds = true;
 				break;
 			}
 
 			visited[nextIndex] = true;
 
 				if (!checkState(nextIndex + NumTilesAcross) && !visited[nextIndex + NumTilesAcross] 
-					&& !DQ.Contains(nextIndex + NumTilesAcross))
+					&& !searchQueue.Contains(nextIndex + NumTilesAcross))
 				{
-					DQ.Enqueue(nextIndex + NumTilesAcross);
-					BQ.Enqueue(nextIndex + NumTilesAcross);
+					searchQueue.Enqueue(nextIndex + NumTilesAcross);
+					fillQueue.Enqueue(nextIndex + NumTilesAcross);
 				}
 				else if (checkState(nextIndex + NumTilesAcross) && !helperQ.Contains(nextIndex))
 				{
 					helperQ.Enqueue(nextIndex);
 				}
 				if (!checkState(nextIndex - NumTilesAcross) && !visited[nextIndex - NumTilesAcross] 
-					&& !DQ.Contains(nextIndex - NumTilesAcross))
+					&& !searchQueue.Contains(nextIndex - NumTilesAcross))
 				{
-					DQ.Enqueue(nextIndex - NumTilesAcross);
-					BQ.Enqueue(nextIndex - NumTilesAcross);
+					searchQueue.Enqueue(nextIndex - NumTilesAcross);
+					fillQueue.Enqueue(nextIndex - NumTilesAcross);
 				}
 				else if (checkState(nextIndex - NumTilesAcross) && !helperQ.Contains(nextIndex))
 				{
 					helperQ.Enqueue(nextIndex);
 				}
-				if (!checkState(nextIndex + 1) && !visited[nextIndex + 1] && !DQ.Contains(nextIndex + 1))
+				if (!checkState(nextIndex + 1) && !visited[nextIndex + 1] && !searchQueue.Contains(nextIndex + 1))
 				{
-					DQ.Enqueue(nextIndex + 1);
-					BQ.Enqueue(nextIndex + 1);
+					searchQueue.Enqueue(nextIndex + 1);
+					fillQueue.Enqueue(nextIndex + 1);
 				}
 				else if (checkState(nextIndex + 1) && !helperQ.Contains(nextIndex))
 				{
 					helperQ.Enqueue(nextIndex);
 				}
-				if (!checkState(nextIndex - 1) && !visited[nextIndex - 1] && !DQ.Contains(nextIndex - 1))
+				if (!checkState(nextIndex - 1) && !visited[nextIndex - 1] && !searchQueue.Contains(nextIndex - 1))
 				{
-					DQ.Enqueue(nextIndex - 1);
-					BQ.Enqueue(nextIndex - 1);
+					searchQueue.Enqueue(nextIndex - 1);
+					fillQueue.Enqueue(nextIndex - 1);
 				}
 				else if (checkState(nextIndex - 1) && !helperQ.Contains(nextIndex))
 				{
@@ -667,102 +667,102 @@ public class GridHolder : MonoBehaviour
 				}
 				//add diagonal neighbors to queue
 				if (checkIfValidIndex(nextIndex + NumTilesAcross - 1) && !checkState(nextIndex + NumTilesAcross - 1) 
-					&& !visited[nextIndex + NumTilesAcross - 1] && !DQ.Contains(nextIndex + NumTilesAcross - 1)
+					&& !visited[nextIndex + NumTilesAcross - 1] && !searchQueue.Contains(nextIndex + NumTilesAcross - 1)
 					&& checkFourSides(nextIndex + NumTilesAcross - 1))
 				{
-					DQ.Enqueue(nextIndex + NumTilesAcross - 1);
-					BQ.Enqueue(nextIndex + NumTilesAcross - 1);
+					searchQueue.Enqueue(nextIndex + NumTilesAcross - 1);
+					fillQueue.Enqueue(nextIndex + NumTilesAcross - 1);
 				}
 				if (checkIfValidIndex(nextIndex + NumTilesAcross + 1) && !checkState(nextIndex + NumTilesAcross + 1)
-					&& !visited[nextIndex + NumTilesAcross + 1] && !DQ.Contains(nextIndex + NumTilesAcross + 1)
+					&& !visited[nextIndex + NumTilesAcross + 1] && !searchQueue.Contains(nextIndex + NumTilesAcross + 1)
 					&& checkFourSides(nextIndex + NumTilesAcross + 1))
 				{
-					DQ.Enqueue(nextIndex + NumTilesAcross + 1);
-					BQ.Enqueue(nextIndex + NumTilesAcross + 1);
+					searchQueue.Enqueue(nextIndex + NumTilesAcross + 1);
+					fillQueue.Enqueue(nextIndex + NumTilesAcross + 1);
 				}
 				if (checkIfValidIndex(nextIndex - NumTilesAcross  + 1) && !checkState(nextIndex - NumTilesAcross + 1)
-					&& !visited[nextIndex - NumTilesAcross + 1] && !DQ.Contains(nextIndex - NumTilesAcross + 1)
+					&& !visited[nextIndex - NumTilesAcross + 1] && !searchQueue.Contains(nextIndex - NumTilesAcross + 1)
 					&& checkFourSides(nextIndex - NumTilesAcross + 1))
 				{
-					DQ.Enqueue(nextIndex - NumTilesAcross + 1);
-					BQ.Enqueue(nextIndex - NumTilesAcross + 1);
+					searchQueue.Enqueue(nextIndex - NumTilesAcross + 1);
+					fillQueue.Enqueue(nextIndex - NumTilesAcross + 1);
 				}
 				if (checkIfValidIndex(nextIndex - NumTilesAcross - 1) && !checkState(nextIndex - NumTilesAcross - 1)
-					&& !visited[nextIndex - NumTilesAcross - 1] && !DQ.Contains(nextIndex - NumTilesAcross - 1)
+					&& !visited[nextIndex - NumTilesAcross - 1] && !searchQueue.Contains(nextIndex - NumTilesAcross - 1)
 					&& checkFourSides(nextIndex - NumTilesAcross - 1))
 				{
-					DQ.Enqueue(nextIndex - NumTilesAcross - 1);
-					BQ.Enqueue(nextIndex - NumTilesAcross - 1);
+					searchQueue.Enqueue(nextIndex - NumTilesAcross - 1);
+					fillQueue.Enqueue(nextIndex - NumTilesAcross - 1);
 				}
 			
 		}
-		//no need to do anything because the breadth queue contains points that will not be applied for cutting
-		if (loop) 
+		//no need to do anything because the fill queue contains points that will not be applied for cutting
+		if (reachedBounds) 
 		{
 			return false;
 		}
 
 			Queue<int> helperReverseQ = new Queue<int>();
 		Queue<int> reverseQ = new Queue<int>();
-			int tempChecker;
+			int filledIndex;
 			// Any cut-line tile touching the filled area in any of eight directions is collected
 			// so the line itself becomes part of the hole. Its renderer is hidden at the same
 			// time.
-			while (BQ.Count > 0)
+			while (fillQueue.Count > 0)
 			{
-				tempChecker = BQ.Dequeue();
+				filledIndex = fillQueue.Dequeue();
 
-				if (!BQ.Contains(tempChecker + 1) && checkIfCutLine(tempChecker + 1))
+				if (!fillQueue.Contains(filledIndex + 1) && checkIfCutLine(filledIndex + 1))
 				{
-					helperReverseQ.Enqueue(tempChecker + 1);
-					Tiles[tempChecker + 1].GetComponent<MeshRenderer>().enabled = false;
+					helperReverseQ.Enqueue(filledIndex + 1);
+					Tiles[filledIndex + 1].GetComponent<MeshRenderer>().enabled = false;
 				}
-				if (!BQ.Contains(tempChecker - 1) && checkIfCutLine(tempChecker - 1))
+				if (!fillQueue.Contains(filledIndex - 1) && checkIfCutLine(filledIndex - 1))
 				{
-					helperReverseQ.Enqueue(tempChecker - 1);
-					Tiles[tempChecker - 1].GetComponent<MeshRenderer>().enabled = false;
+					helperReverseQ.Enqueue(filledIndex - 1);
+					Tiles[filledIndex - 1].GetComponent<MeshRenderer>().enabled = false;
 				}
-				if (!BQ.Contains(tempChecker + NumTilesAcross) && checkIfCutLine(tempChecker + NumTilesAcross))
+				if (!fillQueue.Contains(filledIndex + NumTilesAcross) && checkIfCutLine(filledIndex + NumTilesAcross))
 				{
-					helperReverseQ.Enqueue(tempChecker + NumTilesAcross);
-					Tiles[tempChecker + NumTilesAcross].GetComponent<MeshRenderer>().enabled = false;
+					helperReverseQ.Enqueue(filledIndex + NumTilesAcross);
+					Tiles[filledIndex + NumTilesAcross].GetComponent<MeshRenderer>().enabled = false;
 				}
-				if (!BQ.Contains(tempChecker - NumTilesAcross) && checkIfCutLine(tempChecker - NumTilesAcross))
+				if (!fillQueue.Contains(filledIndex - NumTilesAcross) && checkIfCutLine(filledIndex - NumTilesAcross))
 				{
-					helperReverseQ.Enqueue(tempChecker - NumTilesAcross);
-					Tiles[tempChecker - NumTilesAcross].GetComponent<MeshRenderer>().enabled = false;
+					helperReverseQ.Enqueue(filledIndex - NumTilesAcross);
+					Tiles[filledIndex - NumTilesAcross].GetComponent<MeshRenderer>().enabled = false;
 				}
 				//add diagonal neighbors to queue
-				if (!BQ.Contains(tempChecker + NumTilesAcross - 1) && checkIfCutLine(tempChecker + NumTilesAcross - 1))
+				if (!fillQueue.Contains(filledIndex + NumTilesAcross - 1) && checkIfCutLine(filledIndex + NumTilesAcross - 1))
 				{
-					helperReverseQ.Enqueue(tempChecker + NumTilesAcross - 1);
-					Tiles[tempChecker + NumTilesAcross - 1].GetComponent<MeshRenderer>().enabled = false;
+					helperReverseQ.Enqueue(filledIndex + NumTilesAcross - 1);
+					Tiles[filledIndex + NumTilesAcross - 1].GetComponent<MeshRenderer>().enabled = false;
 				}
-				if (!BQ.Contains(tempChecker + NumTilesAcross + 1) && checkIfCutLine(tempChecker + NumTilesAcross + 1))
+				if (!fillQueue.Contains(filledIndex + NumTilesAcross + 1) && checkIfCutLine(filledIndex + NumTilesAcross + 1))
 				{
-					helperReverseQ.Enqueue(tempChecker + NumTilesAcross + 1);
-					Tiles[tempChecker + NumTilesAcross + 1].GetComponent<MeshRenderer>().enabled = false;
+					helperReverseQ.Enqueue(filledIndex + NumTilesAcross + 1);
+					Tiles[filledIndex + NumTilesAcross + 1].GetComponent<MeshRenderer>().enabled = false;
 				}
-				if (!BQ.Contains(tempChecker - NumTilesAcross - 1) && checkIfCutLine(tempChecker - NumTilesAcross - 1))
+				if (!fillQueue.Contains(filledIndex - NumTilesAcross - 1) && checkIfCutLine(filledIndex - NumTilesAcross - 1))
 				{
-					helperReverseQ.Enqueue(tempChecker - NumTilesAcross - 1);
-					Tiles[tempChecker - NumTilesAcross - 1].GetComponent<MeshRenderer>().enabled = false;
+					helperReverseQ.Enqueue(filledIndex - NumTilesAcross - 1);
+					Tiles[filledIndex - NumTilesAcross - 1].GetComponent<MeshRenderer>().enabled = false;
 				}
-				if (!BQ.Contains(tempChecker - NumTilesAcross + 1) && checkIfCutLine(tempChecker - NumTilesAcross + 1))
+				if (!fillQueue.Contains(filledIndex - NumTilesAcross + 1) && checkIfCutLine(filledIndex - NumTilesAcross + 1))
 				{
-					helperReverseQ.Enqueue(tempChecker - NumTilesAcross + 1);
-					Tiles[tempChecker - NumTilesAcross + 1].GetComponent<MeshRenderer>().enabled = false;
+					helperReverseQ.Enqueue(filledIndex - NumTilesAcross + 1);
+					Tiles[filledIndex - NumTilesAcross + 1].GetComponent<MeshRenderer>().enabled = false;
 				}
-				reverseQ.Enqueue(tempChecker);
+				reverseQ.Enqueue(filledIndex);
 			}
 		// Bordering cut-line tiles are appended after the filled tiles, once each even if they
 		// border several filled tiles.
-		int helperChecker;
+		int borderIndex;
 		while (helperReverseQ.Count > 0)
 		{
-			helperChecker = helperReverseQ.Dequeue();
-			if (!reverseQ.Contains(helperChecker))
-				reverseQ.Enqueue(helperChecker);
+			borderIndex = helperReverseQ.Dequeue();
+			if (!reverseQ.Contains(borderIndex))
+				reverseQ.Enqueue(borderIndex);
 		}
 			List<int> checkerList = new List<int>();
 			while (reverseQ.Count > 0)

@@ -12,7 +12,7 @@ public class GridTile : MonoBehaviour {
 	}
 
 	public bool CutOutByTeamOne;
-	public int TheTheIndex;
+	public int TileIndex;
 
 	private int index;
 	private TileState state;
@@ -66,7 +66,7 @@ public class GridTile : MonoBehaviour {
 	public void SetIndex(int newIndex)
 	{
 		index = newIndex;
-		TheTheIndex = index;
+		TileIndex = index;
 
 		// Tiles in the first or last row or column become Bounds; this assumes the tile grid is
 		// square, since NumTilesAcross is used for both rows and columns.

@@ -190,8 +190,8 @@ public class InGameManager
             rm.AccelerationRate = vals.AccelerationRate;
             rm.MaxAcceleration = vals.MaxAcceleration;
 
-            CutScript cp = player.GetComponent<CutScript>();
-            cp.StakePlacingRadius = vals.StakePlacingRadius;
+            CutScript cutScript = player.GetComponent<CutScript>();
+            cutScript.StakePlacingRadius = vals.StakePlacingRadius;
         }
 
         GridHolder gridHolder = groundPlane.GetComponent<GridHolder>();

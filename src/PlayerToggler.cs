@@ -52,25 +52,25 @@ public class PlayerToggler : MonoBehaviour
         }
 
         // turn off current scripts and audio
-        foreach(var labelCollider in allColliders)
+        foreach(var theCollider in allColliders)
         {
-            labelCollider.enabled = isVisible;
+            theCollider.enabled = isVisible;
         }
-        foreach (var labelScript in allScripts)
+        foreach (var theScript in allScripts)
         {
             // CutScript gets its own Toggle call before being enabled or disabled.
-            var cutScript = labelScript as CutScript;
+            var cutScript = theScript as CutScript;
             if (cutScript != null)
             {
                 cutScript.Toggle(isVisible);
             }
 
             // This also disables this PlayerToggler itself when hiding.
-            labelScript.enabled = isVisible;
+            theScript.enabled = isVisible;
         }
-        foreach (var labelAudio in allAudio)
+        foreach (var theAudio in allAudio)
         {
-            labelAudio.enabled = isVisible;
+            theAudio.enabled = isVisible;
         }
     }
 }

@@ -155,8 +155,8 @@ public class UIUpdater : MonoBehaviour {
             Invoke("inGameCanvasTween", 1f);
             if (!gameEndTweenStarted) {
                 gameEndTweenStarted = true;
-                LTDescr nothnotht = LeanTween.alphaText(roundEndText.GetComponent<Text>().rectTransform, 1f, 1f);
-                nothnotht.onComplete = () => {
+                LTDescr endTextFadeIn = LeanTween.alphaText(roundEndText.GetComponent<Text>().rectTransform, 1f, 1f);
+                endTextFadeIn.onComplete = () => {
                     LeanTween.alphaText(roundEndText.GetComponent<Text>().rectTransform, 0f, 1f);
                 };
             }
@@ -174,8 +174,8 @@ public class UIUpdater : MonoBehaviour {
             
         } else if (GlobalValues.global.GameManager.CurrState == InGameManager.InGameStates.ShowWinner && !showWinnerTweenStarted) {
             showWinnerTweenStarted = true;
-            LTDescr nth = LeanTween.alphaText(roundEndText.GetComponent<Text>().rectTransform, 1f, 1f);
-            nth.onComplete = () => {
+            LTDescr winnerTextFadeIn = LeanTween.alphaText(roundEndText.GetComponent<Text>().rectTransform, 1f, 1f);
+            winnerTextFadeIn.onComplete = () => {
                 LeanTween.alphaText(roundEndText.GetComponent<Text>().rectTransform, 0f, 1f);
             };
         }
@@ -203,8 +203,8 @@ public class UIUpdater : MonoBehaviour {
     private void inGameCanvasTween() {
         if(Mathf.Approximately(GetComponent<CanvasGroup>().alpha,1f) && shouldTweenAlpha) {
             shouldTweenAlpha = false;
-            LTDescr fadeInCam = LeanTween.alphaCanvas(GetComponent<CanvasGroup>(), 0f, 2f);
-            fadeInCam.onComplete = () => {
+            LTDescr fadeOutCanvas = LeanTween.alphaCanvas(GetComponent<CanvasGroup>(), 0f, 2f);
+            fadeOutCanvas.onComplete = () => {
                 shouldTweenAlpha = true;
             };
         }     
@@ -322,13 +322,13 @@ public class UIUpdater : MonoBehaviour {
 
     //Set override text of Global score
     private void SetScoreText(bool isTeamOne, float pointsToAdd) {
-        float truncScorePoints = Mathf.Round(pointsToAdd);
+        float roundedScorePoints = Mathf.Round(pointsToAdd);
         if (isTeamOne) {
-            team1TempLerp += truncScorePoints;
-            activateScorePopupTeam1(truncScorePoints);
+            team1TempLerp += roundedScorePoints;
+            activateScorePopupTeam1(roundedScorePoints);
         } else {
-            team2TempLerp += truncScorePoints;
-            activateScorePopupTeam2(truncScorePoints);
+            team2TempLerp += roundedScorePoints;
+            activateScorePopupTeam2(roundedScorePoints);
         }
     }
 
@@ -340,8 +340,8 @@ public class UIUpdater : MonoBehaviour {
         scorePopupTeam1.GetComponent<Text>().text = score.ToString();
         
         LeanTween.scale(scorePopupTeam1.GetComponent<Text>().rectTransform, Vector3.one*2f, 0.75f);
-        LTDescr scaleTween = LeanTween.alphaText(scorePopupTeam1.GetComponent<Text>().rectTransform, 1f, 0.75f);
-        scaleTween.onComplete = scoreText1TweenDone;
+        LTDescr fadeInTween = LeanTween.alphaText(scorePopupTeam1.GetComponent<Text>().rectTransform, 1f, 0.75f);
+        fadeInTween.onComplete = scoreText1TweenDone;
     }
 
     private void activateScorePopupTeam2(float score) {
@@ -350,8 +350,8 @@ public class UIUpdater : MonoBehaviour {
         scorePopupTeam2.GetComponent<Text>().text = score.ToString();
 
         LeanTween.scale(scorePopupTeam2.GetComponent<Text>().rectTransform, Vector3.one*2f, 0.75f);
-        LTDescr scaleTween = LeanTween.alphaText(scorePopupTeam2.GetComponent<Text>().rectTransform, 1f, 0.75f);
-        scaleTween.onComplete = scoreText2TweenDone;
+        LTDescr fadeInTween = LeanTween.alphaText(scorePopupTeam2.GetComponent<Text>().rectTransform, 1f, 0.75f);
+        fadeInTween.onComplete = scoreText2TweenDone;
     }
 
     private void scoreText1TweenDone() {
