@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using Helpers;
 
 /// <summary>
 /// Per-player stake and slice controller: places a start stake, stretches a laser tether to a

@@ -15,9 +15,3 @@ namespace Helpers {
         }
     }
 }
-
-/// <summary>
-/// The same helpers under the global name that CutScript calls without a using.
-/// </summary>
-public class HelperFunctions : Helpers.HelperFunctions {
-}
