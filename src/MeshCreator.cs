@@ -62,9 +62,6 @@ public class MeshCreator
 		Mesh colliderSiblMesh = CreateMesh(pt0, pt1, pt2, pt3, halfHeight * 21 * 4);
 		
 		// set the mesh to the game object
-		cutShape.GetComponent<MeshFilter>().sharedMesh = new Mesh();
-		cutShape.GetComponent<MeshFilter>().sharedMesh.Clear ();
-		Object.Destroy(cutShape.GetComponent<MeshFilter>().sharedMesh);
 		cutShape.GetComponent<MeshFilter>().sharedMesh = cutMesh;
 
 
